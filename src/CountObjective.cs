@@ -1,0 +1,42 @@
+using UnityEngine;
+
+//One time goal upon initialization
+[System.Serializable]
+public class CountObjective : Objective
+{
+    public int progress = 0;
+    public override void ShouldStart()
+    {
+        Start(true);
+    }
+
+    public override void Start(bool showgui = true)
+    {
+        base.Start(showgui);
+    }
+
+    public override void CheckProgress(string e, int value)
+    {
+        for (int i = 0; i < updateevent.Length; i++)
+        {
+            if (updateevent[i] == e)
+            {
+                progress++;
+                break;
+            }
+        }
+
+        if (progress >= amount)
+            Done();
+        else
+        {
+            float percentage = (float)progress / (float)amount;
+            UpdateProgress(percentage);
+        }
+    }
+
+    public override void Done()
+    {
+        base.Done();
+    }
+}

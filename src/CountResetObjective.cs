@@ -1,0 +1,55 @@
+using UnityEngine;
+
+//One time goal upon initialization
+[System.Serializable]
+public class CountResetObjective : Objective
+{
+    int progress = 0;
+    public override void ShouldStart()
+    {
+        Start(true);
+    }
+
+    public override void Start(bool showgui = true)
+    {
+        base.Start(showgui);
+        progress = 0;
+    }
+
+    public override void CheckProgress(string e, int value)
+    {
+        if (e != string.Empty)
+        {
+            bool success = true;
+            for (int i = 0; i < updateevent.Length; i++)
+            {
+                if (updateevent[i] == e)
+                {
+                    if (success)
+                        progress = 0;
+                    else
+                        progress++;
+                    break;
+                }
+                success = false;
+            }
+            if (progress >= amount)
+                Done();
+            else
+            {
+                float percentage = (float)progress / (float)amount;
+                UpdateProgress(percentage);
+            }
+        }
+        else
+        {
+            float percentage = (float)progress / (float)amount;
+            UpdateProgress(percentage);
+        }
+    }
+
+    public override void Done()
+    {
+        base.Done();
+    }
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+//One time goal upon initialization
+[System.Serializable]
+public class CountValueObjective : Objective
+{
+    int progress;
+    public override void ShouldStart()
+    {
+        Start(true);
+    }
+
+    public override void Start(bool showgui = true)
+    {
+        base.Start(showgui);
+        progress = 0;
+    }
+
+    public override void CheckProgress(string e, int value)
+    {
+        if (e != string.Empty)
+        {
+            for (int i = 0; i < updateevent.Length; i++)
+            {
+                if (updateevent[i] == e)
+                {
+                    progress += value;
+                    break;
+                }
+            }
+
+            if (progress >= amount)
+                Done();
+            else
+            {
+                float percentage = (float)progress / (float)amount;
+                UpdateProgress(percentage);
+            }
+        }
+    }
+
+    public override void Done()
+    {
+        base.Done();
+    }
+}

@@ -1,0 +1,6 @@
+public class JSONName
+{
+    public string customerid { get; set; }
+    public string firstname { get; set; }
+    public string lastname { get; set; }
+}

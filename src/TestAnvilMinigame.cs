@@ -1,0 +1,6 @@
+using NUnit.Framework;
+
+[TestFixture]
+public class TestAnvilMinigame
+{
+}
