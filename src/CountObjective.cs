@@ -17,7 +17,7 @@ public class CountObjective : Objective
 
     public override void CheckProgress(string e, int value)
     {
-        for (int i = 0; i < updateevent.Length; i++)
+        for (int i = 0; i < updateevent.Count; i++)
         {
             if (updateevent[i] == e)
             {

@@ -21,7 +21,7 @@ public class CountResetObjective : Objective
         if (e != string.Empty)
         {
             bool success = true;
-            for (int i = 0; i < updateevent.Length; i++)
+            for (int i = 0; i < updateevent.Count; i++)
             {
                 if (updateevent[i] == e)
                 {

@@ -20,7 +20,7 @@ public class CountValueObjective : Objective
     {
         if (e != string.Empty)
         {
-            for (int i = 0; i < updateevent.Length; i++)
+            for (int i = 0; i < updateevent.Count; i++)
             {
                 if (updateevent[i] == e)
                 {

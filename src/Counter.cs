@@ -109,6 +109,7 @@ public class Counter : ShopObject
         }
         else
         {
+          if (startCounter + 2 >= reversedQueue.Length) break; // path too short for the whole queue
           startCounter ++;
           p0 = reversedQueue[startCounter];
           p1 = reversedQueue[startCounter+1];

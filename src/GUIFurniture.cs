@@ -141,7 +141,7 @@ public class GUIFurniture : MonoBehaviour {
         });
         _upgradeAcceptButton.onClick.AddListener(delegate {
             furniture.Upgrade();
-            slotsGUI.display.UpdateAppealLabel();
+            shopObject.UpdateAppealLabel();
             if (furniture.level < GameManager.Shop.maxlevel)
             {
                 _upgradeButton.gameObject.SetActive(true);

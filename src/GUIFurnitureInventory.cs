@@ -263,7 +263,7 @@ public class GUIFurnitureInventory : MonoBehaviour
                   .ItemQuantity(GameManager.Shop.inventory[id].Count)
                   .PinnedItemIcon(null)
                   .ItemIcon(id.ToIcon())
-                  .Outline(ColorPalette.Quality[quality], outlineCooking: GameManager.Game.Items[id].craftingstation != string.Empty)
+                  .Outline(ColorPalette.Quality[quality], GameManager.Game.Items[id].craftingstation != string.Empty)
                   .Selected(selected)
                   .Pinned(false)
                   .SetActive(true);

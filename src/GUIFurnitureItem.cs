@@ -27,7 +27,7 @@ public class GUIFurnitureItem : MonoBehaviour
 		None,
 		Interact,
 		L3,
-		R3
+		R3, Y
 	}
 
 	[HideInInspector] public bool isActive;
@@ -176,9 +176,9 @@ public class GUIFurnitureItem : MonoBehaviour
 		return this;
 	}
 
-	public GUIFurnitureItem Prompt (PromptButton button, bool pressed = false)
+	public GUIFurnitureItem Prompt (PromptButton button, bool show = false)
 	{
-		_prompt.color = button == PromptButton.None ? Color.clear : pressed ? Color.white : new Color(0.7f, 0.7f, 0.7f);
+		_prompt.color = button == PromptButton.None ? Color.clear : show ? Color.white : new Color(0.7f, 0.7f, 0.7f);
 		_anim.SetLayerWeight (_animPinPromptLayer, button == PromptButton.R3 ? 1f : 0f);
 		switch (InputManager.ActiveDevice.DeviceStyle)
 		{

@@ -88,7 +88,7 @@ public class GUIGameMenu : GUIBase
 
     public void Continue()
     {
-        Close(this);
+        Close();
     }
 
     public void SkipTutorial()

@@ -109,7 +109,7 @@ public class GUIMainMenu : MonoBehaviour
         mainPanel.SetActive(true);
         newShopPanel.SetActive(false);
         loadShopPanel.SetActive(false);
-        settingsPanel.SetActive(false);
+        settingsPanel.gameObject.SetActive(false);
         creditsPanel.SetActive(false);
         shopNamePanel.SetActive(false);
         difficultyPanel.SetActive(false);
@@ -169,7 +169,7 @@ public class GUIMainMenu : MonoBehaviour
             loadShopSlots[i].onSelect += () => toggle.isOn = true;
             loadShopSlots[i].onDeselect += () => toggle.isOn = false;
 
-            if (App.SaveManager.SaveExists(App.SaveManager.IntToSlotName(i)))
+            if (App.SaveManager.SaveExists(App.SaveManager.IntToFileName(i)))
             {
                 string time = App.SaveManager.GetTimestamp(i);
                 loadShopSlots[i].onSelect += () => footerLabel.text = Translator.Translate("shopInformation") + ": " + time;
@@ -194,7 +194,7 @@ public class GUIMainMenu : MonoBehaviour
 
     public void SelectFirstMenuEntry()
     {
-        eventSystem.SetSelectedGameObject(mainContinueShop.gameObject.activeInHierarchy ? mainContinueShop.gameObject : newShopPanel.gameObject);
+        eventSystem.SetSelectedGameObject(mainContinueShop.gameObject.activeInHierarchy ? mainContinueShop.gameObject : mainNewShop.gameObject);
     }
 
     void Update()
@@ -283,6 +283,7 @@ public class GUIMainMenu : MonoBehaviour
                     case Panel.NewShop:
                     case Panel.LoadShop:
                     case Panel.Settings:
+                    case Panel.Credits:
                     case Panel.ShopName:
                     case Panel.Difficulty:
                         prompts.cancel.onClick.Invoke();
@@ -469,7 +470,7 @@ public class GUIMainMenu : MonoBehaviour
                 prompts.accept.interactable = true;
                 prompts.accept.gameObject.SetActive(true);
                 prompts.cancelString = Translator.Translate("back");
-                prompts.cancel.GetComponentInChildren<TextMeshProUGUI>().alignment = TextAlignmentOptions.MidlineLeft;
+                prompts.cancel.GetComponentInChildren<TextMeshProUGUI>(true).alignment = TextAlignmentOptions.MidlineLeft;
                 prompts.cancel.onClick.AddListener(() => SwitchPanel(Panel.Main));
                 prompts.cancel.gameObject.SetActive(true);
                 eventSystem.firstSelectedGameObject = loadShopSlots[0].gameObject;
@@ -504,7 +505,7 @@ public class GUIMainMenu : MonoBehaviour
                 prompts.accept.gameObject.SetActive(false);
                 prompts.acceptString = string.Empty;
                 prompts.cancelString = Translator.Translate("back");
-                prompts.cancel.onClick.AddListener(() => settingsPanel.Back(() => SwitchPanel(Panel.Main)));
+                prompts.cancel.onClick.AddListener(() => SwitchPanel(Panel.Main));
                 prompts.cancel.gameObject.SetActive(true);
                 eventSystem.firstSelectedGameObject = null;
                 eventSystem.SetSelectedGameObject(creditsContent.gameObject);

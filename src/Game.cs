@@ -253,7 +253,7 @@ public class Game
                 if (setup.id == GameManager.scenario)
                 {
                     width = setup.width;
-                    height = setup.width;
+                    height = setup.height;
                     currentsetup = setup;
                     break;
                 }

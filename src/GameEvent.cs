@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;
-using static Shopkeeper;
+using Shopkeeper;
 
 [System.Serializable]
 public class GameEvent : IEvent

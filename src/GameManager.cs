@@ -328,7 +328,7 @@ public class GameManager : MonoBehaviour
         // Create lighting
         lighting = Lighting;
         // create achievements
-        AchievementManager am = new AchievementManager();
+        achievement = new AchievementManager();
         // Prepare setups
         SetupManager sm = new SetupManager();
         Scenario scriptableScenario = sm.LoadScenarioScript();

@@ -70,7 +70,7 @@ public class GameUI : MonoBehaviour
     public GUISwatch swatch;
     public ObjectivesHUD objectivesHUD;
     public EventsHUD eventsHUD;
-    public GUIDisplaySlots displaySlots;
+    public GUIFurnitureSlots displaySlots;
     public CustomerHUDManager customerUI;
     public PlayerHUD playerHUD;
 
@@ -175,7 +175,7 @@ public class GameUI : MonoBehaviour
         Menu menu = OpenMenu(Translator.Translate("overview"), true);
 
         // Add tabs:
-        if (GameManager.Shop.inventory != null || ProjectUtility.NonZeroDict(GameManager.Shop.inventory).Sum(cat => cat.Value.Count) > 0)
+        if (GameManager.Shop.inventory != null && ProjectUtility.NonZeroDict(GameManager.Shop.inventory).Sum(cat => cat.Value.Count) > 0)
         {
             MenuTab invTab = menu.AddTab(Translator.Translate("items"));
             invTab.AddOptions(false).ShowInventoryItems();
@@ -698,7 +698,7 @@ public class GameUI : MonoBehaviour
         RadialMenu radial = GameManager.GameUI.CreateRadial();
         var apply = radial.CreateSimpleButton(Translator.Translate("applyChanges"), () =>
         {
-            GameManager.Shop.Grid.AcceptChanges();
+            GameManager.Shop.Grid.AcceptChanges(true);
         });
         apply.AddSprite(Shopkeeper.Icon.accept);
 
@@ -1092,7 +1092,7 @@ public class GameUI : MonoBehaviour
         {
             GameManager.Player.EnableMovement();
             GameManager.Player.input.BlockCameraOrbit(false);
-            if (GameManager.Player.viewMode == ViewMode.ThirdPerson && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject && App.Input.InputType() == BindingSourceType.DeviceBindingSource)
+            if (GameManager.Player.viewMode == Shopkeeper.ViewMode.Play && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject && App.Input.InputType() == BindingSourceType.DeviceBindingSource)
             {
                 GameManager.Player.awareness.closest.ShowSelectionGUI();
             }
@@ -1113,7 +1113,7 @@ public class GameUI : MonoBehaviour
         {
             GameManager.Player.EnableMovement();
             GameManager.Player.input.BlockCameraOrbit(false);
-            if (GameManager.Player.viewMode == ViewMode.ThirdPerson && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject && App.Input.InputType() == BindingSourceType.DeviceBindingSource)
+            if (GameManager.Player.viewMode == Shopkeeper.ViewMode.Play && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject && App.Input.InputType() == BindingSourceType.DeviceBindingSource)
             {
                 GameManager.Player.awareness.closest.ShowSelectionGUI();
             }
@@ -1149,7 +1149,7 @@ public class GameUI : MonoBehaviour
         {
             GameManager.Player.EnableMovement();
             GameManager.Player.input.BlockCameraOrbit(false);
-            if (GameManager.Player.viewMode == ViewMode.ThirdPerson && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject &&
+            if (GameManager.Player.viewMode == Shopkeeper.ViewMode.Play && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject &&
                 App.Input.InputType() == BindingSourceType.DeviceBindingSource)
             {
                 GameManager.Player.awareness.closest.ShowSelectionGUI();
@@ -1183,7 +1183,7 @@ public class GameUI : MonoBehaviour
         {
             GameManager.Player.EnableMovement();
             GameManager.Player.input.BlockCameraOrbit(false);
-            if (GameManager.Player.viewMode == ViewMode.ThirdPerson && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject &&
+            if (GameManager.Player.viewMode == Shopkeeper.ViewMode.Play && GameManager.Player.awareness.closest != null && !GameManager.Player.isPlacingAnObject &&
                 App.Input.InputType() == BindingSourceType.DeviceBindingSource)
             {
                 GameManager.Player.awareness.closest.ShowSelectionGUI();
@@ -1223,7 +1223,7 @@ public class GameUI : MonoBehaviour
         else
         {
             closeAllButton.gameObject.SetActive(false);
-            if (GameManager.playerIsValid && GameManager.Player.viewMode == ViewMode.ThirdPerson)
+            if (GameManager.playerIsValid && GameManager.Player.viewMode == Shopkeeper.ViewMode.Play)
             {
                 hint.Enable();
             }

@@ -23,7 +23,7 @@ public class ItemManager : LoadManagerRuntime, ILoadManager
 
             foreach (var json in jsonArray)
             {
-                if (json.id == "-" || json.disable != string.Empty) continue;
+                if (json.id == "-" || json.disable == "x") continue;
                 if (scenario != null && (scenario.items_disabled.Contains(json.id) || scenario.itemcategories_disabled.Contains(json.category))) continue;
                 if (items[id].Any(n => n.id == json.id)) {
                     Debug.LogError("<color=red>DUPLICATE KEY FOUND:</color> " + json.id);

@@ -78,7 +78,7 @@ public class Layout {
         SetupNavmesh();
 
         Selector = new Selector(grid);
-        LoadSet("kit0");
+        LoadSet(setup.startingset);
 
         LoadSetup(save);
         GenerateFence();
@@ -127,6 +127,7 @@ public class Layout {
             DestroyNode(pos);
             entrancenode = new EntranceNode(key, pos.x, pos.y, GameManager.Game.Furniture["wall"][key].prefab, this);
             nodes[pos.x, pos.y] = entrancenode;
+            nodes[pos.x + 2, pos.y] = entrancenode;
         }
     }
     public void InitialSetup() {
@@ -149,7 +150,7 @@ public class Layout {
         wallholes[0] = new Position((1) + widthoffset, 1);
         wallholes[1] = new Position((3) + widthoffset, 5);
         wallholes[2] = new Position((5) + widthoffset, 5);
-        if (selectedwall.id == "kit0") {
+        if (selectedwall.set == "kit0") {
             for (int i = 0; i < 3; i++) {
                 DestroyNode(wallholes[i]);
                 nodes[wallholes[i].x, wallholes[i].y] = new FloorNode(tempwall.id, wallholes[i].x, wallholes[i].y, tempwall.obj, true, true);
@@ -569,7 +570,7 @@ public class Layout {
             }
             return;
         }
-        if (InBounds(posit.x, posit.y) == false && nodes[posit.x, posit.y].candestroy == false) {
+        if (editstate == EditState.Sell && nodes[posit.x, posit.y].candestroy == false) {
             Debug.LogWarning("This tile cannot be sold as it's attached to the entrance");
             return;
         }
@@ -883,6 +884,7 @@ public class Layout {
         foreach (ShopObject shopobject in toremove) {
             shopobject.interactable.AppearInvalid(false, false);
         }
+        totalCost = 0;
     }
     public void ReplaceAllWalls(string id) {
         for (int x = 0; x < setup.actualwidth; x++) {

@@ -20,7 +20,7 @@ public class LoadManagerRuntime : IO
 
     public void Callback(CloudConnectorCore.QueryType query, List<string> objTypeNames, List<string> jsonData)
     {
-        WriteToFile(filename, jsonData[0]);
+        WriteToFile(DATAPATH + filename, jsonData[0]);
 
         CloudConnectorCore.processedResponseCallback.RemoveListener(Callback);
     }

@@ -786,7 +786,7 @@ public class MenuOptions : MenuContent
 
         if (shopObject.paidFor)
         {
-            GameManager.Shop.RemoveFurniture(furniture);
+            GameManager.Shop.RemoveFurniture(GameManager.Shop.furniture["furniture"][furniture.id][0]);
         }
         else
         {

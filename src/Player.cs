@@ -386,7 +386,7 @@ public class Player : MonoBehaviour, IPlayer
 								// Click
 								if (input.Interact_Up())
 								{
-									if (GameManager.Shop.Grid.downstate == Layout.DownState.Fence)
+									if (GameManager.Shop.Grid.downstate == Layout.DownState.Wall)
 									{
 										GameManager.Shop.Grid.HandleInteract();
 									}

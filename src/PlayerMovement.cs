@@ -20,7 +20,7 @@ public class PlayerMovement : MovementBase, IPlayerMovement
         playerTransform = player;
         cameraTransform = camera;
         this.rigidbody = rigidbody;
-        this.input = App.Input;
+        this.input = input;
         this.animator = animator;
 
         walkID = Animator.StringToHash("Walk");
@@ -107,7 +107,7 @@ public class PlayerMovement : MovementBase, IPlayerMovement
 
     public void FixedUpdate()
     {
-        rigidbody.AddForce(GetSpeedFactor() * GetMaxSpeed() * (App.Input.InputType() == BindingSourceType.DeviceBindingSource ? direction : direction.normalized), ForceMode.Acceleration);
+        rigidbody.AddForce(GetSpeedFactor() * GetMaxSpeed() * (input.InputType() == BindingSourceType.DeviceBindingSource ? direction : direction.normalized), ForceMode.Acceleration);
 
         if (direction != Vector3.zero)
             forward = new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z).normalized;

@@ -424,7 +424,7 @@ public class RadialMenu : GUIBase
 		craftingProgress.fillAmount = 0;
 
 		Shopkeeper.Quality currentquality = GameManager.Shop.GetCraftableQuality(item);
-		if((int)GameManager.Shop.GetCraftableQuality(item) < (int)Shopkeeper.Quality.Godly)
+		if((int)GameManager.Shop.GetCraftableQuality(item) < (int)Shopkeeper.Quality.Perfect)
 		{
 		    float chance = 4 - ((float)currentquality / 2);
 			if(Random.Range(0f, 100f) < chance)

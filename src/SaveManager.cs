@@ -132,7 +132,7 @@ public class SaveHolder
             foreach (var category in bloke.Value)
             {
                 if (furniture[bloke.Key].ContainsKey(category.Key) == false) furniture[bloke.Key][category.Key] = new List<string>();
-                furniture[bloke.Key][category.Key].Add(category.Key);
+                foreach (var piece in category.Value) furniture[bloke.Key][category.Key].Add(category.Key);
             }
         }
 
@@ -256,6 +256,7 @@ public class SaveHolder
             GameObject go = UnityEngine.Object.Instantiate(furn.prefab, bloke.position.AsVector3(), bloke.rotation.AsQuaternion());
             
             ShopObject shopObject = go.GetComponent<ShopObject>();
+            if (shopObject == null) continue;
             shopObject.paidFor = bloke.paidfor;
 
             shopObject.furniture = furn.DeepCopy();
@@ -284,10 +285,10 @@ public class SaveHolder
                         GameManager.Shop.AddItem(item);
                         display.AddItem(i, item, false).Invoke();
                     }
-                    GameManager.Shop.ModAppeal(display.furniture.GetAppealDifference(bloke.level, 1));
-
-                    display.furniture.level = Mathf.Clamp(bloke.level, 1, 999);
                 }
+                GameManager.Shop.ModAppeal(display.furniture.GetAppealDifference(bloke.level, 1));
+
+                display.furniture.level = Mathf.Clamp(bloke.level, 1, 999);
 
                 if (bloke.pinned != null)
                 {
@@ -324,6 +325,7 @@ public class SaveHolder
             foreach (var bloke in furniture)
             {
                 foreach (var category in bloke.Value)
+                foreach (var piece in category.Value)
                 {
                     GameManager.Shop.AddFurniture(GameManager.Game.Furniture[bloke.Key][category.Key].DeepCopy());
                 }
@@ -588,6 +590,7 @@ public class SaveManager
     public List<string> GetAllSaveFiles()
     {
         var output = new List<string>();
+        if (Directory.Exists(PATH) == false) return output;
 
         string[] fileEntries = Directory.GetFiles(PATH, "*.*")
             .Where(file => file.ToLower().EndsWith("shop"))

@@ -22,7 +22,7 @@ public class WallMasker : MonoBehaviour
     {
         while (true)
         {
-            if (GameManager.Player.viewMode == View.FirstPerson)
+            if (GameManager.Player.viewMode == Shopkeeper.ViewMode.Play)
             {
                 var directionToPlayerFeet = (GameManager.Player.transform.position - new Vector3(0, 0.5f, 0)) - GameManager.Player.cam.OutputCamera.transform.position;
 

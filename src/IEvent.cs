@@ -1,0 +1,4 @@
+public interface IEvent {
+	void Init(JSONEvent json);
+	GameEvent AsEvent();
+}

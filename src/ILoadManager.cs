@@ -1,0 +1,3 @@
+public interface ILoadManager {
+	void LoadData(Scenario scenario = null);
+}

@@ -1,0 +1,6 @@
+public interface IObjective {
+	void Init(JSONObjective json);
+	void Start(bool showgui = true);
+	void ShouldStart();
+	Objective GetObjective();
+}

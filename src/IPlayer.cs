@@ -1,0 +1,3 @@
+// Marker of the player (Player : MonoBehaviour, IPlayer)
+public interface IPlayer {
+}

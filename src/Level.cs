@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Level {
+	public int level;
+	public bool unlocked;
+}

@@ -1,0 +1,5 @@
+namespace Shopkeeper {
+	// Imported with `using static` by Player.cs; holds nothing
+	public static class Store {
+	}
+}

@@ -1,0 +1,6 @@
+namespace Shopkeeper {
+	public enum ViewMode {
+		Play,
+		Edit
+	}
+}

@@ -1,0 +1,68 @@
+// Stand-in for the Unity Test Framework's LogAssert (UnityEngine.TestTools): during a test every log message is
+// recorded from Application.logMessageReceived; an error or exception that no LogAssert.Expect matched, or an expected
+// message that never came, fails the test at its end.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NUnit.Framework;
+using NUnit.Framework.Interfaces;
+using NUnit.Framework.Internal;
+
+namespace UnityEngine.TestTools {
+	public static class LogAssert {
+		public static void Expect(LogType type, string message) => LogScope.Expect(type, message);
+	}
+
+	static class LogScope {
+		static readonly List<(LogType type, string message)> logged = new List<(LogType, string)>();    // not matched by an expectation
+		static readonly List<(LogType type, string message)> expected = new List<(LogType, string)>();  // not met yet
+		static object owner, token;   // the test whose scope is open, and that scope
+
+		static bool Failing(LogType type) => type == LogType.Error || type == LogType.Exception || type == LogType.Assert;
+
+		// opens a scope for the current test; null when one is already open for it (the outer one checks)
+		public static object Begin() {
+			object test = TestExecutionContext.CurrentContext.CurrentTest;
+			if (token != null && owner == test) return null;
+			Application.logMessageReceived -= OnLog;
+			Application.logMessageReceived += OnLog;
+			logged.Clear();
+			expected.Clear();
+			owner = test;
+			return token = new object();
+		}
+
+		// passed = the test itself passed; only then are the log failures reported
+		public static void End(object scope, bool passed) {
+			if (scope == null || scope != token) return;
+			Application.logMessageReceived -= OnLog;
+			token = owner = null;
+			var unexpected = logged.Where(l => Failing(l.type)).ToList();
+			var missing = expected.ToList();
+			logged.Clear();
+			expected.Clear();
+			if (!passed) return;
+			if (unexpected.Count > 0) Assert.Fail("Unhandled log message: " + string.Join("\n", unexpected.Select(l => $"[{l.type}] {l.message}")));
+			if (missing.Count > 0) Assert.Fail("Expected log did not appear: " + string.Join("\n", missing.Select(l => $"[{l.type}] {l.message}")));
+		}
+
+		static void OnLog(string condition, string stackTrace, LogType type) {
+			int i = expected.FindIndex(e => e.type == type && e.message == condition);
+			if (i >= 0) expected.RemoveAt(i); else logged.Add((type, condition));
+		}
+
+		public static void Expect(LogType type, string message) {
+			int i = logged.FindIndex(l => l.type == type && l.message == message);
+			if (i >= 0) logged.RemoveAt(i); else expected.Add((type, message));
+		}
+	}
+
+	/// <summary>Stand-in helper: applied to an assembly (or fixture), makes plain [Test]s follow the LogAssert rule too.</summary>
+	[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Method)]
+	public class LogCheckAttribute : Attribute, ITestAction {
+		public ActionTargets Targets => ActionTargets.Test;
+		object scope;
+		public void BeforeTest(ITest test) { scope = LogScope.Begin(); }
+		public void AfterTest(ITest test) => LogScope.End(scope, TestContext.CurrentContext.Result.Outcome.Status != TestStatus.Failed);
+	}
+}
