@@ -233,13 +233,13 @@ public class GUIMainMenu : MonoBehaviour
                 if (exitConfirmation != null)
                 {
                     exitConfirmation.Update();
-                    App.Input.GetPlayerAction().Cancel.ClearInputState();
+                    App.Input.GetPlayerAction().Interact.ClearInputState();
                     return;
                 }
                 if (discordConfirmation != null)
                 {
                     discordConfirmation.Update();
-                    App.Input.GetPlayerAction().Cancel.ClearInputState();
+                    App.Input.GetPlayerAction().Interact.ClearInputState();
                     return;
                 }
 

@@ -31,6 +31,7 @@ namespace UnityEngine.TestTools {
 				object scope = LogScope.Begin();
 				bool passed = false;
 				try {
+					Frame();   // as in the Unity Test Framework, a frame passes between [SetUp] and the test's first step
 					Run((IEnumerator)((TestMethod)Test).Method.Invoke(context.TestObject, null));
 					passed = true;
 				} finally {

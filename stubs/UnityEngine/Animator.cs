@@ -1,7 +1,11 @@
 // Stand-in for the Unity engine's Animator, AnimatorStateInfo, AnimationCurve and Keyframe.
 // No clips play: the animator keeps its parameters, layer weights and current state names; curves interpolate linearly.
+// What a clip does at its end (animation events, animated fields) a prefab description lists in "events".
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 
 namespace UnityEngine {
 	public struct AnimatorStateInfo {
@@ -16,6 +20,9 @@ namespace UnityEngine {
 		public float speed { get; set; } = 1f;
 		public string[] layers = { "Base Layer" };                // layer names (a prefab description may list them)
 		public Dictionary<string, string> triggerStates = new Dictionary<string, string>(); // trigger name -> state it leads to (layer 0)
+		// "Param=value" (a bool or int set to that value) or "Trigger" -> "Method" called on the components of this object (an animation
+		// event) or "field=value" set on them (an animated field); done at the end of the frame if the parameter still has that value
+		public Dictionary<string, string> events = new Dictionary<string, string>();
 		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
 		readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 		readonly Dictionary<int, int> ints = new Dictionary<int, int>();
@@ -33,7 +40,7 @@ namespace UnityEngine {
 
 		public bool GetBool(int id) => bools.TryGetValue(id, out bool b) && b;
 		public bool GetBool(string name) => GetBool(StringToHash(name));
-		public void SetBool(int id, bool value) => bools[id] = value;
+		public void SetBool(int id, bool value) { bools[id] = value; Raise(id, "=" + (value ? "true" : "false"), () => GetBool(id) == value); }
 		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
 		public float GetFloat(int id) => floats.TryGetValue(id, out float f) ? f : 0f;
 		public float GetFloat(string name) => GetFloat(StringToHash(name));
@@ -41,11 +48,26 @@ namespace UnityEngine {
 		public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
 		public int GetInteger(int id) => ints.TryGetValue(id, out int i) ? i : 0;
 		public int GetInteger(string name) => GetInteger(StringToHash(name));
-		public void SetInteger(int id, int value) => ints[id] = value;
+		public void SetInteger(int id, int value) { ints[id] = value; Raise(id, "=" + value, () => GetInteger(id) == value); }
 		public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
 		public void SetTrigger(int id) {
 			triggers.Add(id);
 			if (names.TryGetValue(id, out string n) && triggerStates.TryGetValue(n, out string state)) states[0] = state;
+			Raise(id, "", () => true);
+		}
+
+		void Raise(int id, string value, Func<bool> still) {
+			if (names.TryGetValue(id, out string n) && events.TryGetValue(n + value, out string action) && isActiveAndEnabled)
+				gameObject.GetComponent<MonoBehaviour>()?.StartCoroutine(Play(action, still));
+		}
+		IEnumerator Play(string action, Func<bool> still) {
+			yield return new WaitForEndOfFrame();
+			if (!still()) yield break;
+			string[] set = action.Split('=');
+			if (set.Length == 1) { gameObject.SendMessage(action); yield break; }
+			foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+				if (c.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f)
+					f.SetValue(c, Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
 		}
 		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 

@@ -107,7 +107,8 @@ namespace UnityEngine.EventSystems {
 				: Pressed("LeftArrow", "DPadLeft", "LeftStickLeft") ? MoveDirection.Left
 				: Pressed("RightArrow", "DPadRight", "LeftStickRight") ? MoveDirection.Right : MoveDirection.None;
 			if (dir != MoveDirection.None) ExecuteEvents.Execute(selected, new AxisEventData(this) { moveDir = dir }, ExecuteEvents.moveHandler);
-			if (Pressed("Return", "Space", "Action1")) ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.submitHandler);
+			// submit on release, as the game expects: its buttons play the "SubmitUp" sound in OnSubmit and its menus accept on Interact release
+			if (Device.WasReleased("Return") || Device.WasReleased("Space") || Device.WasReleased("Action1")) ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.submitHandler);
 			if (Pressed("Escape", "Action2")) ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.cancelHandler);
 		}
 	}

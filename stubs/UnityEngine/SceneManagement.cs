@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.SceneManagement. No scene files: the scene table below names each scene's root objects
 // (one GameObject per component type, built from the description "Scenes/<table scene>/<type>" when there is one).
-// A file Resources/Scenes/<scene>.json holding a JSON array of type names replaces the table entry for that scene
-// (its roots then come from "Scenes/<scene>/<type>").
+// A file Resources/Scenes/<scene>.json holding a JSON array of root entries replaces the table entry for that scene:
+// "Type" = the object "Scenes/<scene>/<Type>" (a description, else a GameObject with that component), "Other/Name" = the
+// description "Scenes/Other/Name" shared with another scene, "@Prefabs/X" or "@Prefabs/X x y z" = an instance of that prefab
+// named "X" (at that position), made when the roots are woken, in list order.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,9 +60,19 @@ namespace UnityEngine.SceneManagement {
 			names[handle] = sceneName;
 			int previous = activeHandle;
 			activeHandle = handle;
-			var built = roots.Select(typeName => PrefabLoader.BuildSceneObject(key, typeName)).ToList();
+			var built = roots.Select(e => e.StartsWith("@") ? null : e.Contains('/')
+				? PrefabLoader.BuildSceneObject(e.Substring(0, e.LastIndexOf('/')), e.Substring(e.LastIndexOf('/') + 1))
+				: PrefabLoader.BuildSceneObject(key, e)).ToList();
 			if (mode == LoadSceneMode.Additive) activeHandle = previous;
-			foreach (var go in built) Engine.Activate(go);
+			for (int i = 0; i < roots.Length; i++) {
+				if (built[i] != null) { Engine.Activate(built[i]); continue; }
+				string[] p = roots[i].Substring(1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				var prefab = Resources.Load<GameObject>(p[0]);
+				var go = Object.Instantiate(prefab, p.Length < 4 ? prefab.transform.position : new Vector3(F(p[1]), F(p[2]), F(p[3])), prefab.transform.rotation);
+				go.name = p[0].Substring(p[0].LastIndexOf('/') + 1);
+				go.sceneHandle = handle;
+			}
+			static float F(string x) => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture);
 			foreach (var handler in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
 				try { ((UnityAction<Scene, LoadSceneMode>)handler)(new Scene(handle), mode); } catch (Exception e) { Debug.LogException(e); }
 		}
