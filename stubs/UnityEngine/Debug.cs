@@ -26,7 +26,7 @@ namespace UnityEngine {
 		public static bool isPlaying => true;
 		public static bool isConsolePlatform => false;
 		public static int targetFrameRate { get; set; } = -1;
-		public static string dataPath => Engine.dataPath;
+		public static string dataPath => System.IO.Path.Combine(Engine.dataPath, "Game_Data"); // saves go to <data folder>/Saves
 		public static string persistentDataPath => Engine.dataPath;
 		public static bool quitRequested { get; private set; }
 

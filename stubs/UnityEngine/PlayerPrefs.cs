@@ -6,10 +6,18 @@ using Newtonsoft.Json;
 namespace UnityEngine {
 	public static class PlayerPrefs {
 		static Dictionary<string, string> values;
+		static string loadedFrom;
 		static string FilePath => Path.Combine(Engine.dataPath, "PlayerPrefs.json");
 
-		static Dictionary<string, string> Values => values ??= File.Exists(FilePath)
-			? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+		static Dictionary<string, string> Values {
+			get {
+				if (values == null || loadedFrom != FilePath) {
+					loadedFrom = FilePath;
+					values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+				}
+				return values;
+			}
+		}
 
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteAll() { Values.Clear(); Save(); }
