@@ -106,7 +106,7 @@ public class CraftingStation : ShopObject
               }
             }
           }
-        }, item.icon, 0, GameManager.Shop.GetCraftableQuality(item));
+        }, item.icon, 0, GameManager.Shop.GetCraftableQuality(item), false);
 
         button.onSelect += () =>
         {

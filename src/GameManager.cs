@@ -405,6 +405,7 @@ public class GameManager : MonoBehaviour
             else
             {
                 SceneManager.LoadScene("PreGame", LoadSceneMode.Additive);
+                ObjectiveManager.StartTutorial();
             }
 
         }

@@ -875,7 +875,7 @@ public class Layout {
                     bought.Add((FloorNode)nodes[x, y]);
                 } else if (nodes[x, y] is FloorNode && prenodes[x, y] is FloorNode && nodes[x, y].id != prenodes[x, y].id && nodes[x, y].bought && prenodes[x, y].bought) { //replaced
                     DestroyNode(x, y);
-                    nodes[x, y] = new FloorNode(prenodes[x, y].id, x, y, prenodes[x, y].prefab, true, true);
+                    nodes[x, y] = new FloorNode(prenodes[x, y].id, x, y, prenodes[x, y].prefab, true, prenodes[x, y].candestroy);
                 } else if (prenodes[x, y] is EntranceNode && prenodes[x, y].id != nodes[x, y].id) {
                     SetEntrance(prenodes[x, y].id);
                 }

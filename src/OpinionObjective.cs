@@ -24,7 +24,7 @@ public class OpinionObjective : Objective
                     if (fanCount >= amount)
                     {
                         Done();
-                        break;
+                        return;
                     }
                 }
             }

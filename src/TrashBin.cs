@@ -66,6 +66,7 @@ public class TrashBin : ShopObject
                             OpenDeleteItemRadial();
                             radial.onClose = null; // prevents closing sound from the newly generated radial
                             App.Audio.Discard();
+                            ObjectiveManager.HandleTrigger("itemdestroyed");
                         }).
                             AddSprite(ProjectUtility.ToIcon(id)).
                             AddNumber(inventory[id].Where(item => item.quality == quality).Count()).

@@ -18,8 +18,11 @@ public class Unlock {
 		if (type == Type.Item) {
 			GameManager.Game.UnlockItem(id);
 			GameManager.GameUI.notification.Unlocked(GameManager.Game.Items[id]);
-		} else {
-			GameManager.Game.UnlockFurniture(category, id);
+		} else if (!GameManager.Game.Furniture[category][id].unlocked) {
+			// Furniture becomes unlockable: the Unlock menu sells it for its unlock price (ShowUnlockOptions)
+			if (!GameManager.Game.unlockablefurniture.ContainsKey(category)) GameManager.Game.unlockablefurniture[category] = new System.Collections.Generic.List<string>();
+			if (GameManager.Game.unlockablefurniture[category].Contains(id)) return;
+			GameManager.Game.unlockablefurniture[category].Add(id);
 			GameManager.GameUI.notification.Unlocked(GameManager.Game.Furniture[category][id]);
 		}
 	}

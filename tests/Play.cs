@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using NUnit.Framework;
+using NUnit.Framework.Interfaces;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -6,9 +9,19 @@ using UnityEngine.SceneManagement;
 public static class Play {
 	public static void Start(string scene = "Main") {
 		Engine.Reset();
+		// a fresh run: GameManager's "a Test scene was loaded" flag sticks for the process otherwise
+		typeof(GameManager).GetField("_testScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		Device.Clear();
 		Engine.dataPath = Path.Combine(Path.GetTempPath(), "shopkeeper-test-" + Path.GetRandomFileName());
 		SceneManager.LoadScene(scene);
+		Host.Frames(10);
+	}
+
+	// a new run of the start program on the same data folder (saves and settings kept)
+	public static void Restart() {
+		Engine.Reset();
+		Device.Clear();
+		SceneManager.LoadScene("Main");
 		Host.Frames(10);
 	}
 
@@ -19,8 +32,19 @@ public static class Play {
 		Host.Key("DownArrow");
 		Host.Key("Return");
 		Host.Click("accept");
-		for (int i = 0; i < System.Math.Abs(right); i++) Host.Key(right > 0 ? "RightArrow" : "LeftArrow");
+		for (int i = 0; i < Math.Abs(right); i++) Host.Key(right > 0 ? "RightArrow" : "LeftArrow");
 		Host.Click("accept");
 		Host.Frames(30);
+	}
+}
+
+// On a fixture of job tests: after each test no game is left running for the next one (scenes, time scale, held input).
+[AttributeUsage(AttributeTargets.Class)]
+public class PlayFixtureAttribute : Attribute, ITestAction {
+	public ActionTargets Targets => ActionTargets.Test;
+	public void BeforeTest(ITest test) { }
+	public void AfterTest(ITest test) {
+		Engine.Reset();
+		Device.Clear();
 	}
 }

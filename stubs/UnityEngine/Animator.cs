@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Animator, AnimatorStateInfo, AnimationCurve and Keyframe.
-// No clips play: the animator keeps its parameters, layer weights and current state names; curves interpolate linearly.
-// What a clip does at its end (animation events, animated fields) a prefab description lists in "events".
+// Clips do not animate: the animator keeps its parameters, layer weights and current state names; curves interpolate linearly.
+// What a clip does at its end (animation events, animated fields) a prefab description lists in "events"; a timed clip (e.g. an
+// intro playing from the entry state) in "clips".
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +24,10 @@ namespace UnityEngine {
 		// "Param=value" (a bool or int set to that value) or "Trigger" -> "Method" called on the components of this object (an animation
 		// event) or "field=value" set on them (an animated field); done at the end of the frame if the parameter still has that value
 		public Dictionary<string, string> events = new Dictionary<string, string>();
+		public Dictionary<string, bool> defaults = new Dictionary<string, bool>(); // bool parameters that start true or false as the controller sets them
+		public string entryState;                                  // the state layer 0 starts in when the animator is enabled
+		// state -> "seconds>next state": a clip of layer 0 that plays that long, then does "events"[state] (its end event) and goes on
+		public Dictionary<string, string> clips = new Dictionary<string, string>();
 		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
 		readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 		readonly Dictionary<int, int> ints = new Dictionary<int, int>();
@@ -38,7 +43,7 @@ namespace UnityEngine {
 			return h;
 		}
 
-		public bool GetBool(int id) => bools.TryGetValue(id, out bool b) && b;
+		public bool GetBool(int id) => bools.TryGetValue(id, out bool b) ? b : names.TryGetValue(id, out string n) && defaults.TryGetValue(n, out b) && b;
 		public bool GetBool(string name) => GetBool(StringToHash(name));
 		public void SetBool(int id, bool value) { bools[id] = value; Raise(id, "=" + (value ? "true" : "false"), () => GetBool(id) == value); }
 		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
@@ -52,8 +57,20 @@ namespace UnityEngine {
 		public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
 		public void SetTrigger(int id) {
 			triggers.Add(id);
-			if (names.TryGetValue(id, out string n) && triggerStates.TryGetValue(n, out string state)) states[0] = state;
+			if (names.TryGetValue(id, out string n) && triggerStates.TryGetValue(n, out string state)) Enter(state);
 			Raise(id, "", () => true);
+		}
+
+		internal void Enter(string state) {
+			if (state == null) return;
+			states[0] = state;
+			if (clips.TryGetValue(state, out string clip) && isActiveAndEnabled) gameObject.GetComponent<MonoBehaviour>()?.StartCoroutine(Clip(state, clip.Split('>')));
+		}
+		IEnumerator Clip(string state, string[] clip) {
+			yield return new WaitForSeconds(float.Parse(clip[0], CultureInfo.InvariantCulture));
+			if (!states.TryGetValue(0, out string now) || now != state) yield break;
+			states[0] = clip[1];
+			if (events.TryGetValue(state, out string action)) yield return Play(action, () => true);
 		}
 
 		void Raise(int id, string value, Func<bool> still) {
@@ -65,9 +82,11 @@ namespace UnityEngine {
 			if (!still()) yield break;
 			string[] set = action.Split('=');
 			if (set.Length == 1) { gameObject.SendMessage(action); yield break; }
-			foreach (var c in gameObject.GetComponents<MonoBehaviour>())
+			foreach (var c in gameObject.GetComponents<Component>())
 				if (c.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f)
 					f.SetValue(c, Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
+				else if (c.GetType().GetProperty(set[0]) is PropertyInfo p && p.CanWrite) // e.g. a CanvasGroup's alpha
+					p.SetValue(c, Convert.ChangeType(set[1], p.PropertyType, CultureInfo.InvariantCulture));
 		}
 		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 

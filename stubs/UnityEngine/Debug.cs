@@ -28,7 +28,7 @@ namespace UnityEngine {
 		public static int targetFrameRate { get; set; } = -1;
 		public static string dataPath => System.IO.Path.Combine(Engine.dataPath, "Game_Data"); // saves go to <data folder>/Saves
 		public static string persistentDataPath => Engine.dataPath;
-		public static bool quitRequested { get; private set; }
+		public static bool quitRequested { get; internal set; }
 
 		public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 		public static void Quit() => quitRequested = true;

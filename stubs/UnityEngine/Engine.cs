@@ -50,6 +50,7 @@ namespace UnityEngine {
 			SceneManager.Reset();
 			Time.Reset();
 			frameCount = 0;
+			Application.quitRequested = false;
 		}
 
 		internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => g.isLive);
@@ -132,6 +133,7 @@ namespace UnityEngine {
 		internal static void Activate(GameObject go, bool recurse = true) {
 			if (!go.isLive || !go.activeInHierarchy) return;
 			foreach (var c in go.components.ToArray()) {
+				if (c is Animator a && a.enabled && !a.enabledCalled) { a.enabledCalled = true; a.Enter(a.entryState); }
 				if (c is not MonoBehaviour b || b.destroyed) continue;
 				if (!b.awoken) { b.awoken = true; behaviours.Add(b); Call(b, "Awake"); }
 				if (b.enabled && !b.enabledCalled && !b.destroyed && go.activeInHierarchy) { b.enabledCalled = true; Call(b, "OnEnable"); }
@@ -141,7 +143,7 @@ namespace UnityEngine {
 
 		internal static void Deactivate(GameObject go) {
 			foreach (var c in go.components.ToArray())
-				if (c is MonoBehaviour b) { b.StopAllCoroutines(); DisableBehaviour(b); }
+				if (c is Behaviour b) { (b as MonoBehaviour)?.StopAllCoroutines(); DisableBehaviour(b); }
 			foreach (var child in go.transform.children.ToArray()) Deactivate(child.gameObject);
 		}
 

@@ -23,17 +23,28 @@ namespace UnityEngine {
 			Frames(1);
 		}
 
-		public static void Key(string name, int frames = 1) => Hold(Device.keys, name, frames);
+		// "A+B": held together, released from the last to the first one frame apart (e.g. LeftShift+... a modifier stays held over the release)
+		static void HoldAll(HashSet<string> held, string names, int frames) {
+			string[] all = names.Split('+');
+			foreach (string name in all.Take(all.Length - 1)) held.Add(name);
+			Hold(held, all[all.Length - 1], frames);
+			foreach (string name in all.Take(all.Length - 1).Reverse()) { held.Remove(name); Frames(1); }
+		}
+
+		public static void Key(string name, int frames = 1) => HoldAll(Device.keys, name, frames);
 
 		public static void Pad(string name, int frames = 1) {
 			if (Device.style == InControl.InputDeviceStyle.Unknown) Device.style = InControl.InputDeviceStyle.XboxOne;
-			Hold(Device.controls, name, frames);
+			HoldAll(Device.controls, name, frames);
 		}
 
-		// pointer enter (leaving the previously clicked object), down, up, click; the pointer stays over it for one frame
+		// pointer enter (leaving the previously clicked object), down, up, click; the pointer stays over it for one frame.
+		// "NAME#N": the N-th (from 1) of the clickable objects sharing that name (e.g. the buttons of a radial menu)
 		public static bool Click(string name) {
+			int hash = name.LastIndexOf('#'), nth = 1;
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash); else nth = 1;
 			GameObject target = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-				.FirstOrDefault(g => g.name == name && g.GetComponent<IPointerClickHandler>() != null) ?? GameObject.Find(name);
+				.Where(g => g.name == name && g.GetComponent<IPointerClickHandler>() != null).Skip(nth - 1).FirstOrDefault() ?? (nth == 1 ? GameObject.Find(name) : null);
 			if (target == null) return false;
 			EventSystem eventSystem = EventSystem.current;
 			var data = new PointerEventData(eventSystem);
@@ -53,12 +64,18 @@ namespace UnityEngine {
 
 		public static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-		// every active non-empty text in hierarchy order as `path: text`, then the selected object
+		// every active non-empty visible text in hierarchy order as `path: text`, then the selected object
+		// under a CanvasGroup of alpha 0: not drawn
+		static bool Faded(Transform t) {
+			for (; t != null; t = t.parent) if (t.GetComponent<CanvasGroup>() is CanvasGroup g && g.alpha <= 0f) return true;
+			return false;
+		}
+
 		public static string Screen() {
 			var screen = new StringBuilder();
 			foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
 				foreach (TMP_Text text in root.GetComponentsInChildren<TMP_Text>())
-					if (text.isActiveAndEnabled && !string.IsNullOrWhiteSpace(text.text)) screen.AppendLine(PathOf(text.transform) + ": " + text.text.Replace("\n", "\\n"));
+					if (text.isActiveAndEnabled && !string.IsNullOrWhiteSpace(text.text) && text.color.a > 0f && !Faded(text.transform)) screen.AppendLine(PathOf(text.transform) + ": " + text.text.Replace("\n", "\\n"));
 			GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
 			screen.AppendLine("selected: " + (selected != null ? PathOf(selected.transform) : "none"));
 			return screen.ToString();

@@ -2,8 +2,9 @@
 // standard input, one a line:
 //   key NAME [FRAMES]                hold a keyboard key (InControl Key / KeyCode names), then release
 //   pad NAME [FRAMES]                hold a controller control (InputControlType names), then release
+//                                    (key/pad A+B: held together, released from the last one: e.g. pad LeftBumper+Action1)
 //   mouse Left|Right|Middle [FRAMES] hold a mouse button, then release
-//   click NAME                       pointer click on the active UI object of that name
+//   click NAME[#N]                   pointer click on the active UI object of that name (#N: the N-th of that name)
 //   wait FRAMES                      run frames
 //   screen                           every active non-empty text in hierarchy order as `path: text`, then the selected object
 //   quit                             (also end of input, or Application.Quit from the game)
