@@ -80,8 +80,11 @@ namespace UnityEngine {
 		IEnumerator Play(string action, Func<bool> still) {
 			yield return new WaitForEndOfFrame();
 			if (!still()) yield break;
+			foreach (string one in action.Split(';')) Do(one); // "A;B": several at once
+		}
+		void Do(string action) {
 			string[] set = action.Split('=');
-			if (set.Length == 1) { gameObject.SendMessage(action); yield break; }
+			if (set.Length == 1) { gameObject.SendMessage(action); return; }
 			foreach (var c in gameObject.GetComponents<Component>())
 				if (c.GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f)
 					f.SetValue(c, Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
