@@ -36,6 +36,18 @@ public static class Play {
 		Host.Click("accept");
 		Host.Frames(30);
 	}
+
+	// the end of the buy flow (MenuOptions.PlaceFurniture + Player placement): a paid piece standing at `at`, placed
+	public static T Place<T>(string id, Vector3 at) where T : ShopObject {
+		Furniture f = GameManager.Game.Furniture["furniture"][id];
+		T obj = UnityEngine.Object.Instantiate(f.prefab).GetComponent<T>();
+		obj.furniture = f.DeepCopy();
+		obj.transform.position = at;
+		obj.AddListeners();
+		obj.paidFor = true;
+		obj.interactable.onPlaced.Invoke();
+		return obj;
+	}
 }
 
 // On a fixture of job tests: after each test no game is left running for the next one (scenes, time scale, held input).

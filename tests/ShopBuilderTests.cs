@@ -158,13 +158,7 @@ public class ShopBuilderTests {
 		EditMode();
 		Pad("DPadRight", "DPadRight", "Action1");
 		Radial(1, 5);
-		Furniture f = GameManager.Game.Furniture["furniture"]["table"];
-		ShopObject table = Object.Instantiate(f.prefab).GetComponent<ShopObject>();
-		table.furniture = f.DeepCopy();
-		table.transform.position = Grid.nodes[15, 3].instantiated.transform.position;
-		table.AddListeners();
-		table.paidFor = true;
-		table.interactable.onPlaced.Invoke();
+		ShopObject table = Play.Place<Display>("table", Grid.nodes[15, 3].instantiated.transform.position);
 		Host.Frames(2);
 		int money = GameManager.Shop.money;
 
@@ -176,6 +170,6 @@ public class ShopBuilderTests {
 		Host.Click("accept");
 		Host.Frames(5);
 		Assert.IsTrue(table == null);
-		Assert.AreEqual(money - Grid.totalCost + f.buyprice, GameManager.Shop.money);
+		Assert.AreEqual(money - Grid.totalCost + table.furniture.buyprice, GameManager.Shop.money);
 	}
 }

@@ -6,23 +6,11 @@ using UnityEngine;
 // Jobs 15 (order at the counter, the smith delivers at the next day's start) and 16 (open the shop: customers, day end)
 [PlayFixture]
 public class ShopDayTests {
-	// the end of the buy flow (MenuOptions.PlaceFurniture + Player placement): a paid piece standing at `at`, placed
-	static T Place<T>(string id, Vector3 at) where T : ShopObject {
-		Furniture f = GameManager.Game.Furniture["furniture"][id];
-		T obj = Object.Instantiate(f.prefab).GetComponent<T>();
-		obj.furniture = f.DeepCopy();
-		obj.transform.position = at;
-		obj.AddListeners();
-		obj.paidFor = true;
-		obj.interactable.onPlaced.Invoke();
-		return obj;
-	}
-
 	// a new shop with a counter at the back and a table holding one bread, as a player sets it up
 	static Display NewShopWithStock() {
 		Play.NewShop();
-		Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
-		Display table = Place<Display>("table", new Vector3(6.5f, 0, 1.2f));
+		Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
+		Display table = Play.Place<Display>("table", new Vector3(6.5f, 0, 1.2f));
 		table.AddItem(0, GameManager.Shop.inventory["bread"][0]).Invoke();
 		Host.Frames(2);
 		return table;
@@ -46,8 +34,8 @@ public class ShopDayTests {
 	[Test]
 	public void Job15_Order_At_The_Counter_Is_Brought_By_The_Smith_Next_Day() {
 		Play.NewShop();
-		Counter counter = Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
-		Place<Display>("table", new Vector3(6.5f, 0, 1.2f));
+		Counter counter = Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
+		Play.Place<Display>("table", new Vector3(6.5f, 0, 1.2f));
 		int bread = GameManager.Shop.inventory["bread"].Count, money = GameManager.Shop.money, price = GameManager.Game.Items["bread"].orderprice;
 
 		counter.interactable.Interact();
@@ -95,10 +83,10 @@ public class ShopDayTests {
 		Play.NewShop();
 		OpenShop();
 		Assert.IsTrue(GameManager.Shop.IsClosed, "no display, no counter");
-		Place<Display>("table", new Vector3(6.5f, 0, 1.2f));
+		Play.Place<Display>("table", new Vector3(6.5f, 0, 1.2f));
 		OpenShop();
 		Assert.IsTrue(GameManager.Shop.IsClosed, "no counter");
-		Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
+		Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
 		OpenShop();
 		Assert.IsTrue(GameManager.Shop.IsOpen);
 		Assert.IsFalse(GameManager.Shop.entrance.interactable.enabled, "the door is busy while open");
@@ -107,7 +95,7 @@ public class ShopDayTests {
 	[Test]
 	public void An_Order_Needs_Money_And_Room_In_Stock() {
 		Play.NewShop();
-		Counter counter = Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
+		Counter counter = Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
 		GameManager.Shop.money = 0;
 		counter.interactable.Interact();
 		Host.Frames(5);
