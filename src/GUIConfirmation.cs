@@ -30,6 +30,7 @@ public class GUIConfirmation : GUIBase
     }
     void OnDestroy()
     {
+        if (GameManager.playerIsValid) GameManager.Player.SwitchViewMode(false);
         if (GameManager.gameUIIsValid) GameManager.GameUI.confirmation = null;
     }
     public void Update()
