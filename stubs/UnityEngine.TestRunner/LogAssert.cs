@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
-using NUnit.Framework.Interfaces;
-using NUnit.Framework.Internal;
 
 namespace UnityEngine.TestTools {
 	public static class LogAssert {
@@ -16,19 +14,16 @@ namespace UnityEngine.TestTools {
 	static class LogScope {
 		static readonly List<(LogType type, string message)> logged = new List<(LogType, string)>();    // not matched by an expectation
 		static readonly List<(LogType type, string message)> expected = new List<(LogType, string)>();  // not met yet
-		static object owner, token;   // the test whose scope is open, and that scope
+		static object token;   // the open scope
 
 		static bool Failing(LogType type) => type == LogType.Error || type == LogType.Exception || type == LogType.Assert;
 
-		// opens a scope for the current test; null when one is already open for it (the outer one checks)
+		// opens a scope for the current test
 		public static object Begin() {
-			object test = TestExecutionContext.CurrentContext.CurrentTest;
-			if (token != null && owner == test) return null;
 			Application.logMessageReceived -= OnLog;
 			Application.logMessageReceived += OnLog;
 			logged.Clear();
 			expected.Clear();
-			owner = test;
 			return token = new object();
 		}
 
@@ -36,7 +31,7 @@ namespace UnityEngine.TestTools {
 		public static void End(object scope, bool passed) {
 			if (scope == null || scope != token) return;
 			Application.logMessageReceived -= OnLog;
-			token = owner = null;
+			token = null;
 			var unexpected = logged.Where(l => Failing(l.type)).ToList();
 			var missing = expected.ToList();
 			logged.Clear();
@@ -55,14 +50,5 @@ namespace UnityEngine.TestTools {
 			int i = logged.FindIndex(l => l.type == type && l.message == message);
 			if (i >= 0) logged.RemoveAt(i); else expected.Add((type, message));
 		}
-	}
-
-	/// <summary>Stand-in helper: applied to an assembly (or fixture), makes plain [Test]s follow the LogAssert rule too.</summary>
-	[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Method)]
-	public class LogCheckAttribute : Attribute, ITestAction {
-		public ActionTargets Targets => ActionTargets.Test;
-		object scope;
-		public void BeforeTest(ITest test) { scope = LogScope.Begin(); }
-		public void AfterTest(ITest test) => LogScope.End(scope, TestContext.CurrentContext.Result.Outcome.Status != TestStatus.Failed);
 	}
 }
