@@ -104,8 +104,7 @@ public class Customer : Agent {
 		wish = null;
 		int slot = display == null ? -1 : Array.FindIndex(display.items, s => s != null && s.item == item);
 		if (slot >= 0) {
-			display.RemoveItem(slot).Invoke(); // back to the inventory...
-			GameManager.Shop.RemoveItem(item); // ...and out of it: it is in the customer's hands now
+			display.RemoveItem(slot, false).Invoke(); // in the customer's hands now, not in the stock
 			basket.Add(item);
 			budget -= item.sellprice;
 		}

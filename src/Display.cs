@@ -26,11 +26,11 @@ public class Display : ShopObject {
 		};
 	}
 
-	// Puts the slot's item back into the inventory and removes its model
-	public UnityAction RemoveItem(int slot) {
+	// Removes the slot's item and its model; the item goes back into the inventory unless a customer takes it
+	public UnityAction RemoveItem(int slot, bool toinventory = true) {
 		return () => {
 			if (items[slot] == null) return;
-			GameManager.Shop.AddItem(items[slot].item);
+			if (toinventory) GameManager.Shop.AddItem(items[slot].item);
 			Destroy(items[slot].gameObject);
 			items[slot] = null;
 		};
