@@ -146,6 +146,7 @@ public class ShopDayTests {
 	[Test]
 	public void Closing_Sends_Customers_Home_And_Closes_When_The_Last_Leaves() {
 		NewShopWithStock();
+		GameManager.Game.basetimeperday = 25; // every customer arrives within the wait below
 		OpenShop();
 		Assert.IsTrue(RunUntil(() => GameManager.AgentManager.customers.Count > 0, 1500));
 		GameManager.Game.timeleft = 0;
