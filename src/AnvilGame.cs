@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using TMPro;
 
 // Window of the anvil timing minigame: a bar runs, each Interact is a hit; after the last hit the crafted item's quality is applied and the window closes
@@ -19,6 +20,12 @@ public class AnvilGame : GUIBase {
 		logic = new AnvilGameLogic(speed, repetitions, bounds, itemToCraft);
 		StartCoroutine(logic.Start());
 		label.text = "0/" + repetitions;
+	}
+
+	// the crafting radial's button stays selected below; it must not take the hits
+	public override void FocusUI() {
+		base.FocusUI();
+		EventSystem.current.SetSelectedGameObject(null);
 	}
 
 	void Update() {

@@ -457,7 +457,8 @@ public class RadialMenu : GUIBase
 			craftingCost.normalResult.anim.SetTrigger("Pulse");
 		}
 
-		GameManager.Shop.AddItem(item.DeepCopy(currentquality));
+		if(item.craftingstation == "forge") { GameManager.GameUI.OpenAnvilGameGUI().itemToCraft = item.DeepCopy(currentquality); }
+		else { GameManager.Shop.AddItem(item.DeepCopy(currentquality)); }
 
 		if(callback != null) { callback.Invoke(); }
 

@@ -21,14 +21,23 @@ public class CraftingFarmingTests {
 	static int Count(string id) => GameManager.Shop.inventory.TryGetValue(id, out var items) ? items.Count : 0;
 
 	[Test]
-	public void Job17_Crafts_A_Hammer_At_The_Forge() {
+	public void Job17_Crafts_A_Hammer_At_The_Forge_And_Hammers_It_On_The_Anvil() {
 		NewShopWith<CraftingStation>(3, 1);
 		Host.Pad("Action1");
 		Host.Frames(2);
 		Assert.AreEqual("<color=#8C8C8C>Hammer</color>", GameManager.GameUI.uiList.OfType<RadialMenu>().Single().label.text);
 		Host.Pad("Action1");
 		Host.Frames(60);
-		Assert.AreEqual(1, Count("hammer"));
+		Assert.AreEqual(0, Count("hammer"), "the forge hands the hammer to the anvil minigame");
+		AnvilGame anvil = GameManager.GameUI.anvilGame;
+		int net = 0;
+		for (int hit = 1; hit <= 3; hit++) {
+			Host.Pad("Action1");
+			StringAssert.EndsWith(hit + "/3", anvil.label.text);
+			net += anvil.label.text.StartsWith("Perfect") ? 1 : anvil.label.text.StartsWith("Poor") ? -1 : 0;
+			Host.Frames(7);
+		}
+		Assert.AreEqual(Shopkeeper.Quality.Poor + Mathf.Clamp(net, -1, 1), GameManager.Shop.inventory["hammer"].Single().quality);
 		Assert.AreEqual(3, Count("wood"));
 		Assert.AreEqual(1, Count("iron"));
 		Assert.AreEqual(1, GameManager.Game.Items["hammer"].experience);
