@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public static class ColorPalette {
     public static Dictionary<Shopkeeper.Quality, Color> Quality = new Dictionary<Shopkeeper.Quality, Color>() {
+        { Shopkeeper.Quality.Terrible, new Color(90/255f, 60/255f, 40/255f) },
         { Shopkeeper.Quality.Poor, new Color(140/255f, 140/255f, 140/255f) },
         { Shopkeeper.Quality.Normal, new Color(0.98f, 0.98f, 0.98f) },
         { Shopkeeper.Quality.Decent, new Color(70/255f, 201/255f, 37/255f) },

@@ -177,15 +177,15 @@ public class CraftingFarmingTests {
 	[Test]
 	public void Trash_Takes_The_Chosen_Quality_And_Breaks_The_No_Waste_Streak() {
 		NewShopWith<TrashBin>(6, 1);
-		GameManager.Shop.AddItem(new Item("hammer", Shopkeeper.Quality.Poor));
+		GameManager.Shop.AddItem(new Item("hammer", Shopkeeper.Quality.Terrible)); // an anvil game missed on a Poor hammer
 		GameManager.Shop.AddItem(new Item("hammer", Shopkeeper.Quality.Decent));
 		ObjectiveManager.StartObjective("streak1");
 		ObjectiveManager.HandleTrigger("daystart");
 		ObjectiveManager.HandleTrigger("daystart");
 		Host.Pad("Action1");
-		Host.Click("RadialButton(Clone)#7"); // wood, iron, bread, apple, seeds, then hammer by quality
+		Host.Click("RadialButton(Clone)#7"); // wood, iron, bread, apple, seeds, then hammer by quality (Terrible = -1 last)
 		ObjectiveManager.HandleTrigger("daystart");
-		Assert.AreEqual(Shopkeeper.Quality.Poor, GameManager.Shop.inventory["hammer"].Single().quality);
+		Assert.AreEqual(Shopkeeper.Quality.Decent, GameManager.Shop.inventory["hammer"].Single().quality);
 		Assert.IsFalse(((Objective)GameManager.Game.objectives["streak1"]).completed);
 	}
 }
