@@ -30,14 +30,14 @@ public class CraftingFarmingTests {
 		Host.Frames(60);
 		Assert.AreEqual(0, Count("hammer"), "the forge hands the hammer to the anvil minigame");
 		AnvilGame anvil = GameManager.GameUI.anvilGame;
-		int net = 0;
+		int lucky = Host.Screen().Contains("Item upgraded") ? 1 : 0, net = 0; // the 4% lucky craft raises it first
 		for (int hit = 1; hit <= 3; hit++) {
 			Host.Pad("Action1");
 			StringAssert.EndsWith(hit + "/3", anvil.label.text);
 			net += anvil.label.text.StartsWith("Perfect") ? 1 : anvil.label.text.StartsWith("Poor") ? -1 : 0;
 			Host.Frames(7);
 		}
-		Assert.AreEqual(Shopkeeper.Quality.Poor + Mathf.Clamp(net, -1, 1), GameManager.Shop.inventory["hammer"].Single().quality);
+		Assert.AreEqual(Shopkeeper.Quality.Poor + lucky + Mathf.Clamp(net, -1, 1), GameManager.Shop.inventory["hammer"].Single().quality);
 		Assert.AreEqual(3, Count("wood"));
 		Assert.AreEqual(1, Count("iron"));
 		Assert.AreEqual(1, GameManager.Game.Items["hammer"].experience);
