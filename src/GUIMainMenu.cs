@@ -583,7 +583,7 @@ public class GUIMainMenu : MonoBehaviour
 
     private void ContinueGame()
     {
-        SceneManager.LoadScene("Game");
+        App.SaveManager.StartLoad(App.SaveManager.GetSaveName());
     }
     private void NewShop(int slot)
     {

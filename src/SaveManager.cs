@@ -256,7 +256,6 @@ public class SaveHolder
             GameObject go = UnityEngine.Object.Instantiate(furn.prefab, bloke.position.AsVector3(), bloke.rotation.AsQuaternion());
             
             ShopObject shopObject = go.GetComponent<ShopObject>();
-            if (shopObject == null) continue;
             shopObject.paidFor = bloke.paidfor;
 
             shopObject.furniture = furn.DeepCopy();
@@ -563,6 +562,14 @@ public class SaveManager
         if (SaveExists(name))
         {
             SetSaveName(name);
+            try
+            {
+                GameManager.scenario = LoadFile(name).setup.id; // the shop is played under the scenario it was started with
+            }
+            catch (Exception)
+            {
+                // an unreadable save is reported when the Game scene loads it
+            }
             SceneManager.LoadScene("Game");
         }
     }

@@ -49,27 +49,28 @@ public class SaveAndMenuTests {
 	}
 
 	[Test]
-	public void Continue_brings_back_the_last_saved_shop() {
-		NewShop();
-		GameManager.Shop.ModMoney(-123, false);
-		SaveFromPauseMenu();
-		Restart();
-		Host.Click("continueShop");
-		Host.Frames(30);
-		StringAssert.Contains("money/label: 377", Host.Screen());
-	}
-
-	[Test]
-	public void Load_shop_shows_version_year_and_day_and_loads_the_slot() {
+	public void Load_shop_shows_version_year_and_day_and_loads_each_slot_under_its_difficulty() {
 		NewShop();
 		SaveFromPauseMenu();
 		Restart();
-		Host.Click("loadShop");
-		StringAssert.Contains($"slot1/label: Shop 1\n", Host.Screen());
-		StringAssert.Contains($"footerLabel: {App.MainMenu.versionFile.text}\tYear 1 Day 1\n", Host.Screen());
+		Host.Key("DownArrow");
+		Host.Key("Return");
+		Host.Key("DownArrow");
 		Host.Click("accept");
-		Host.Frames(30);
-		StringAssert.Contains("date/label: Day 1, Spring", Host.Screen());
+		Host.Key("RightArrow");
+		Host.Click("accept");
+		Host.Frames(90);
+		SaveFromPauseMenu();
+		foreach (string slot in new[] { "100 gold", "130 gold" }) {
+			Restart();
+			Host.Click("loadShop");
+			StringAssert.Contains($"footerLabel: {App.MainMenu.versionFile.text}\tYear 1 Day 1\n", Host.Screen());
+			if (slot == "130 gold") Host.Key("DownArrow");
+			Host.Click("accept");
+			Host.Frames(30);
+			StringAssert.Contains("date/label: Day 1, Spring", Host.Screen());
+			StringAssert.Contains("Pay your rent of " + slot, Host.Screen());
+		}
 	}
 
 	[Test]

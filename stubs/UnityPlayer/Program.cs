@@ -1,4 +1,4 @@
-// Stand-in for the Unity player: the start program. Loads scene "Main", runs frames and reads commands from
+// Stand-in for the Unity player: the start program. Loads scene "Main" (or --scene), runs frames and reads commands from
 // standard input, one a line:
 //   key NAME [FRAMES]                hold a keyboard key (InControl Key / KeyCode names), then release
 //   pad NAME [FRAMES]                hold a controller control (InputControlType names), then release
@@ -8,7 +8,8 @@
 //   wait FRAMES                      run frames
 //   screen                           every active non-empty text in hierarchy order as `path: text`, then the selected object
 //   quit                             (also end of input, or Application.Quit from the game)
-// Options: --data DIR (or SHOPKEEPER_DATA) where saves and settings live; --dev (or SHOPKEEPER_DEV=1) development build.
+// Options: --data DIR (or SHOPKEEPER_DATA) where saves and settings live; --dev (or SHOPKEEPER_DEV=1) development build;
+// --scene NAME the scene to start in (default Main), as the editor starts the open scene.
 using System;
 using System.IO;
 using UnityEngine;
@@ -17,12 +18,14 @@ using UnityEngine.SceneManagement;
 static class Program {
 	static void Main(string[] args) {
 		Engine.developmentBuild = Environment.GetEnvironmentVariable("SHOPKEEPER_DEV") == "1";
+		string scene = "Main";
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--data" && i + 1 < args.Length) Engine.dataPath = Path.GetFullPath(args[++i]);
 			else if (args[i] == "--dev") Engine.developmentBuild = true;
+			else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
 		}
 
-		SceneManager.LoadScene("Main");
+		SceneManager.LoadScene(scene);
 		Host.Frames(10);
 		string line;
 		while (!Application.quitRequested && (line = Console.ReadLine()) != null) {
