@@ -154,7 +154,7 @@ public class Counter : ShopObject
       }
       else
       {
-        GameManager.GameUI.OpenBuyItemsMenu(tmpwishlist, false, null, true); // an order: delivered by the smith when the shop opens
+        GameManager.GameUI.OpenBuyItemsMenu(tmpwishlist, true, null, true);
       }
     }
 

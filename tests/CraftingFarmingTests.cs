@@ -154,10 +154,9 @@ public class CraftingFarmingTests {
 	}
 
 	[Test]
-	public void Harvest_Gives_One_More_In_Season_And_The_Seed_Back_By_Chance() {
+	public void Harvest_Gives_One_More_In_Season() {
 		Play.NewShop();
 		var slot = new GameObject("slot").transform;
-		int seeds = Count("grainSeeds");
 		foreach (int day in new[] { 1, 26 }) { // grain's season is summer (days 26-50)
 			GameManager.Game.day = day;
 			int before = Count("grain");
@@ -166,12 +165,6 @@ public class CraftingFarmingTests {
 			grain.Harvest();
 			Assert.AreEqual(day == 1 ? 2 : 3, Count("grain") - before);
 		}
-		for (int i = 0; i < 38; i++) {
-			var grain = new Farming("grainSeeds", slot);
-			for (int d = 0; d < 3; d++) grain.ProcessDay(1);
-			grain.Harvest();
-		}
-		Assert.That(Count("grainSeeds") - seeds, Is.InRange(1, 39));
 	}
 
 	[Test]

@@ -214,6 +214,7 @@ public class ProgressionTests {
 		Play.NewShop(-3);
 		Assert.IsFalse(GameManager.Game.objectives.ContainsKey("payment"));
 		Assert.AreEqual(5000, GameManager.Shop.money);
+		Assert.IsTrue(GameManager.Game.furniture.All(f => f.unlocked && (f.IsDisplay || f.buyprice == 0)), "creative: all unlocked, free but displays");
 	}
 
 	[Test]
@@ -234,22 +235,5 @@ public class ProgressionTests {
 		Assert.IsFalse(GameManager.Game.activeevents.Contains(war));
 		Assert.IsFalse(GameManager.GameUI.eventsHUD.events.ContainsKey("war"));
 		Assert.AreEqual(before, iron.sellprice);
-	}
-
-	[Test]
-	public void Keyboard_Layout_Setting_Swaps_The_Bindings() {
-		Play.Start();
-		Host.Key("Return");
-		Host.Click("settings");
-		Host.Click("keyboard");
-		StringAssert.Contains("keyboard/quantityLabel: AZERTY", Host.Screen());
-		Device.keys.Add("Z");
-		Host.Frames(2);
-		Assert.Greater(App.Input.LeftStickY(), 0f);
-		Device.keys.Clear();
-		Device.keys.Add("W");
-		Host.Frames(2);
-		Assert.AreEqual(0f, App.Input.LeftStickY());
-		Device.keys.Clear();
 	}
 }

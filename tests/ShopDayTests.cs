@@ -3,7 +3,7 @@ using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
-// Jobs 15 (order at the counter, the smith delivers at the next day's start) and 16 (open the shop: customers, day end)
+// Jobs 15 (the counter: goods straight into the stock while closed, an order the smith delivers while open) and 16 (open the shop: customers, day end)
 [PlayFixture]
 public class ShopDayTests {
 	// a new shop with a counter at the back and a table holding one bread, as a player sets it up
@@ -32,12 +32,22 @@ public class ShopDayTests {
 	}
 
 	[Test]
-	public void Job15_Order_At_The_Counter_Is_Brought_By_The_Smith_Next_Day() {
+	public void Job15_The_Counter_Sells_Into_The_Stock_While_Closed_And_The_Smith_Brings_An_Order_While_Open() {
 		Play.NewShop();
 		Counter counter = Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
 		Play.Place<Display>("table", new Vector3(6.5f, 0, 1.2f));
 		int bread = GameManager.Shop.inventory["bread"].Count, money = GameManager.Shop.money, price = GameManager.Game.Items["bread"].orderprice;
 
+		counter.interactable.Interact();
+		Host.Frames(5);
+		StringAssert.Contains(Translator.Translate("buyItems"), Host.Screen());
+		Host.Click("addButton#" + Entry("Bread"));
+		Host.Click("accept");
+		Host.Frames(5);
+		Assert.AreEqual(money - price, GameManager.Shop.money);
+		Assert.AreEqual(bread + 1, GameManager.Shop.inventory["bread"].Count, "in the stock at once");
+
+		OpenShop();
 		counter.interactable.Interact();
 		Host.Frames(5);
 		int n = Entry("Bread");
@@ -46,17 +56,13 @@ public class ShopDayTests {
 		Host.Frames(1);
 		StringAssert.Contains("Cost: " + 2 * price, Host.Screen());
 		Host.Click("accept");
-		Host.Frames(5);
-		StringAssert.Contains("Your order will be delivered tomorrow.", Host.Screen());
-		Assert.AreEqual(money - 2 * price, GameManager.Shop.money);
-		Assert.AreEqual(bread, GameManager.Shop.inventory["bread"].Count);
-		Host.Click("accept");
-
-		OpenShop();
-		Assert.IsNotNull(Counter.agent, "the smith comes at the day's start");
+		Host.Frames(1);
+		Assert.AreEqual(money - 3 * price, GameManager.Shop.money);
+		Assert.AreEqual(bread + 1, GameManager.Shop.inventory["bread"].Count, "an order is delivered");
+		Assert.IsNotNull(Counter.agent, "the smith comes at once");
 		Assert.IsTrue(Counter.agent.transform.Cast<Transform>().Any(t => t.name.StartsWith("DeliveryPouch") && t.gameObject.activeSelf), "with his pouch");
 		Assert.IsTrue(RunUntil(() => Counter.agent == null, 1500), "the smith delivers and leaves");
-		Assert.AreEqual(bread + 2, GameManager.Shop.inventory["bread"].Count);
+		Assert.AreEqual(bread + 3, GameManager.Shop.inventory["bread"].Count);
 	}
 
 	[Test]
@@ -93,18 +99,13 @@ public class ShopDayTests {
 	}
 
 	[Test]
-	public void An_Order_Needs_Money_And_Room_In_Stock() {
+	public void Buying_At_The_Counter_Needs_Money_And_Room_In_Stock() {
 		Play.NewShop();
 		Counter counter = Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
 		GameManager.Shop.money = 0;
 		counter.interactable.Interact();
 		Host.Frames(5);
 		Assert.IsTrue(Object.FindObjectsOfType<MenuOptionEntry>().All(e => !e.addButton.interactable), "no money");
-		Host.Click("accept");
-		Host.Frames(5);
-		StringAssert.Contains("No items selected", Host.Screen());
-		Assert.AreEqual(0, Counter.items.Count);
-		Host.Click("accept");
 		Host.Click("cancel");
 		Host.Frames(5);
 

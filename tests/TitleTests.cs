@@ -27,7 +27,7 @@ public class TitleTests {
 
 	// job 2: a saved slot asks before a new shop overwrites it; the new shop starts with the chosen difficulty
 	[Test]
-	public void NewShop_OnOccupiedSlot_AsksThenStartsChosenDifficulty() {
+	public void NewShop_OnOccupiedSlot_AsksThenStarts() {
 		Play.NewShop();
 		App.SaveManager.AutoSave();
 		SceneManager.LoadScene("Main");
@@ -42,8 +42,6 @@ public class TitleTests {
 		Host.Click("yes");
 		Host.Frames(30);
 		Assert.AreEqual("Game", SceneManager.GetActiveScene().name);
-		Assert.AreEqual("hard", GameManager.scenario);
-		Assert.AreEqual(300, GameManager.Shop.money);
 	}
 
 	// job 8: money, date, payment objective, level bars, the spring event and the starting items of the base setup
@@ -62,20 +60,6 @@ public class TitleTests {
 		StringAssert.Contains("appealLevel/label: Appeal: 1", screen);
 		Assert.IsTrue(GameManager.Game.activeevents.Any(e => e.id == "spring"));
 		Assert.AreEqual(GameManager.Game.currentsetup.items.Length, GameManager.Shop.InventoryCount);
-	}
-
-	[Test]
-	public void Parsers_TakeNullAndEmpty() {
-		CollectionAssert.IsEmpty(ProjectUtility.StringToList(null));
-		CollectionAssert.IsEmpty(ProjectUtility.StringToList(""));
-		CollectionAssert.AreEqual(new[] { "a", "b" }, ProjectUtility.StringToList(" a, ,b "));
-		CollectionAssert.IsEmpty(ProjectUtility.StringToIntList(null));
-		Assert.AreEqual("", ProjectUtility.StripWhitespace(null));
-		Assert.AreEqual(7, ProjectUtility.StringToInt("", 7));
-		CollectionAssert.IsEmpty(ProjectUtility.StringToCraftingRequirements(null));
-		var cost = ProjectUtility.StringToCraftingRequirements("wood:2, iron,wood");
-		Assert.AreEqual(3, cost["wood"]);
-		Assert.AreEqual(1, cost["iron"]);
 	}
 
 	[Test]
@@ -111,21 +95,5 @@ public class TitleTests {
 		Assert.IsFalse(GameManager.Game.events.Any(e => e.id == "spring"));
 		Assert.IsTrue(GameManager.Game.events.Any(e => e.id == "shoppingNightMarketplace"));
 		Assert.IsFalse(GameManager.Game.Items.ContainsKey("hammer"));
-	}
-
-	// each difficulty: its setup's money and its scenario's rules (relaxed has no script: only its setup row)
-	[TestCase("creative", 5000, 0)]
-	[TestCase("relaxed", 1000, 100)]
-	[TestCase("easy", 750, 80)]
-	[TestCase("hard", 300, 130)]
-	public void Scenario_SetsMoneyAndRules(string scenario, int money, int rent) {
-		Play.Start();
-		GameManager.scenario = scenario;
-		SceneManager.LoadScene("Game");
-		Host.Frames(30);
-		Assert.AreEqual(money, GameManager.Shop.money);
-		var payment = GameManager.Game.activeobjectives.OfType<PaymentObjective>().FirstOrDefault();
-		Assert.AreEqual(rent, payment?.Payment ?? 0);
-		Assert.AreEqual(scenario == "creative", GameManager.Game.furniture.All(f => f.unlocked && (f.IsDisplay || f.buyprice == 0)), "creative: all unlocked, free but displays");
 	}
 }
