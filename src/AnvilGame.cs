@@ -20,6 +20,8 @@ public class AnvilGame : GUIBase {
 		logic = new AnvilGameLogic(speed, repetitions, bounds, itemToCraft);
 		StartCoroutine(logic.Start());
 		label.text = "0/" + repetitions;
+		// closed before the last hit: the item is stocked as it is
+		onClose += () => { if (logic.state != MinigameBase.State.Done && itemToCraft != null && GameManager.shopIsValid) GameManager.Shop.AddItem(itemToCraft); };
 	}
 
 	// the crafting radial's button stays selected below; it must not take the hits

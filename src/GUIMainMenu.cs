@@ -620,7 +620,7 @@ public class GUIMainMenu : MonoBehaviour
         discordConfirmation = Instantiate(confirmationPrefab, mainMenuTransform, worldPositionStays: false);
         discordConfirmation.description.text = Translator.Translate("goToDiscord");
         discordConfirmation.prompts.acceptString = Translator.Translate("okay");
-        discordConfirmation.prompts.accept.onClick.AddListener(() => Application.OpenURL("https://community.example/invite"));
+        discordConfirmation.Accept(Translator.Translate("okay"), () => Application.OpenURL("https://community.example/invite"));
         discordConfirmation.prompts.cancelString = Translator.Translate("no");
         discordConfirmation.prompts.cancel.onClick.AddListener(() =>
         {

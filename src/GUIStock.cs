@@ -33,7 +33,7 @@ public class GUIStock : MonoBehaviour
 		{
 			foreach(var key in GameManager.Shop.inventory.Keys)
 			{
-				ModItem(key, GameManager.Shop.inventory[key].Count);
+				ModItem(key, GameManager.Shop.inventory[key].Count - (items.ContainsKey(key) ? items[key].count : 0));
 			}
 		}
 	}

@@ -384,6 +384,7 @@ public class GameManager : MonoBehaviour
 
         GameUI.ShowNotifications(true);
         GameUI.stock.UpdateStorageAppearances();
+        GameUI.stock.InitGUIStock();
         DelayMethod(() =>
         {
             initdone = true;

@@ -66,6 +66,11 @@ public class Menu : GUIBase {
 		window.sizeDelta = new Vector2(width, window.sizeDelta.y);
 	}
 
+	// the tabs' lists are filled after Tab = 0 and may select their own first entry: the shown tab takes the selection
+	void Start() {
+		Tab = current;
+	}
+
 	void Update() {
 		if (!GameManager.GameUI.IsActiveUI(this)) return;
 

@@ -112,6 +112,17 @@ public class CraftingFarmingTests {
 	}
 
 	[Test]
+	public void Anvil_Closed_Before_The_Last_Hit_Stocks_The_Item_As_It_Is() {
+		NewShopWith<CraftingStation>(3, 1);
+		Host.Pad("Action1");
+		Host.Pad("Action1");
+		Host.Frames(60);
+		Host.Click("closeAllButton");
+		Host.Frames(10);
+		Assert.AreEqual(1, Count("hammer"));
+	}
+
+	[Test]
 	public void Anvil_Grades_Hits_And_Moves_The_Quality_One_Step_At_Most() {
 		Play.NewShop();
 		var bounds = new Vector2(-0.5f, 0.5f);

@@ -129,6 +129,8 @@ public class FurnitureTests {
 	[Test]
 	public void Job14_Storage_Capacity_StockHUD_Overburdened() {
 		Play.NewShop();
+		StringAssert.Contains("capacityLabel: Stock: 12/30", Host.Screen(), "from the start");
+		Assert.AreEqual(12, GameManager.GameUI.stock.items.Values.Sum(i => i.count), "the items counted once");
 		ShopObject chest = Buy(3);
 		Assert.AreEqual("chest", chest.furniture.id);
 		Place();
@@ -166,6 +168,17 @@ public class FurnitureTests {
 	}
 
 	// rules the jobs rest on
+
+	[Test]
+	public void Menu_Lists_Walk_Row_To_Row() {
+		Play.NewShop();
+		Radial(2);
+		Host.Pad("DPadDown");
+		StringAssert.Contains("info: Buy: 10", Host.Screen(), "Items: Wood, then Iron");
+		Host.Key("E");
+		Host.Pad("DPadDown");
+		StringAssert.Contains("info: Walk around your shop", Host.Screen(), "Objectives: the second row, not the first row's buttons");
+	}
 
 	[Test]
 	public void Placement_Invalid_Outside_The_Room_Or_On_The_Player_Costs_Nothing() {

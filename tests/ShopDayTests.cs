@@ -40,6 +40,8 @@ public class ShopDayTests {
 
 		counter.interactable.Interact();
 		Host.Frames(5);
+		Host.Pad("DPadDown");
+		StringAssert.EndsWith("MenuOptionEntry(Clone)", Host.Screen().Trim(), "down: the next row, not the add button");
 		int n = Entry("Bread");
 		Host.Click("addButton#" + n);
 		Host.Click("addButton#" + n);
