@@ -103,6 +103,7 @@ public class FurnitureTests {
 		Host.Pad("Action4");
 		Host.Pad("Action1");
 		Assert.AreEqual(2, table.furniture.level, "upgraded once");
+		StringAssert.DoesNotContain("_upgrade: ", Host.Screen(), "at the highest level the label goes with its button");
 		Assert.AreEqual(money - table.furniture.GetCostDifference(2, 1), shop.money);
 		Assert.Greater(shop.appeal, appeal);
 	}
