@@ -103,6 +103,7 @@ public class FurnitureTests {
 		Host.Pad("Action4");
 		Host.Pad("Action1");
 		Assert.AreEqual(2, table.furniture.level, "upgraded once");
+		StringAssert.DoesNotContain("_upgrade: ", Host.Screen(), "at the highest level the label goes with its button");
 		Assert.AreEqual(money - table.furniture.GetCostDifference(2, 1), shop.money);
 		Assert.Greater(shop.appeal, appeal);
 	}
@@ -129,6 +130,8 @@ public class FurnitureTests {
 	[Test]
 	public void Job14_Storage_Capacity_StockHUD_Overburdened() {
 		Play.NewShop();
+		StringAssert.Contains("capacityLabel: Stock: 12/30", Host.Screen(), "from the start");
+		Assert.AreEqual(12, GameManager.GameUI.stock.items.Values.Sum(i => i.count), "the items counted once");
 		ShopObject chest = Buy(3);
 		Assert.AreEqual("chest", chest.furniture.id);
 		Place();
@@ -166,6 +169,17 @@ public class FurnitureTests {
 	}
 
 	// rules the jobs rest on
+
+	[Test]
+	public void Menu_Lists_Walk_Row_To_Row() {
+		Play.NewShop();
+		Radial(2);
+		Host.Pad("DPadDown");
+		StringAssert.Contains("info: Buy: 10", Host.Screen(), "Items: Wood, then Iron");
+		Host.Key("E");
+		Host.Pad("DPadDown");
+		StringAssert.Contains("info: Walk around your shop", Host.Screen(), "Objectives: the second row, not the first row's buttons");
+	}
 
 	[Test]
 	public void Placement_Invalid_Outside_The_Room_Or_On_The_Player_Costs_Nothing() {

@@ -50,10 +50,10 @@ public class ShopDayTests {
 		OpenShop();
 		counter.interactable.Interact();
 		Host.Frames(5);
-		int n = Entry("Bread");
-		Host.Click("addButton#" + n);
-		Host.Click("addButton#" + n);
-		Host.Frames(1);
+		for (int i = 1; i < Entry("Bread"); i++) Host.Pad("DPadDown");
+		StringAssert.EndsWith("MenuOptionEntry(Clone)", Host.Screen().Trim(), "down: the next row, not the add button");
+		Host.Pad("DPadRight");
+		Host.Pad("DPadRight");
 		StringAssert.Contains("Cost: " + 2 * price, Host.Screen());
 		Host.Click("accept");
 		Host.Frames(1);

@@ -53,13 +53,14 @@ namespace UnityEngine.UI {
 		}
 
 		// Explicit: the given neighbour; Automatic: the previous (Up/Left) or next (Down/Right) usable selectable
-		// in hierarchy order under the same root.
+		// in hierarchy order under the same root (in a VerticalLayoutGroup: none to the Left/Right).
 		Selectable FindSelectable(MoveDirection dir) {
 			switch (navigation.mode) {
 				case Navigation.Mode.Explicit:
 					return dir == MoveDirection.Up ? navigation.selectOnUp : dir == MoveDirection.Down ? navigation.selectOnDown
 						: dir == MoveDirection.Left ? navigation.selectOnLeft : dir == MoveDirection.Right ? navigation.selectOnRight : null;
 				case Navigation.Mode.Automatic:
+					if ((dir == MoveDirection.Left || dir == MoveDirection.Right) && transform.parent != null && transform.parent.GetComponent<VerticalLayoutGroup>() != null) return null;
 					Transform root = transform;
 					while (root.parent != null) root = root.parent;
 					List<Selectable> usable = root.GetComponentsInChildren<Selectable>()

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI graphics and layout: Graphic, Image, RawImage, ScrollRect, LayoutElement,
-// GridLayoutGroup, CanvasScaler, LayoutRebuilder. Nothing is drawn or laid out; the values are kept.
+// GridLayoutGroup, VerticalLayoutGroup, CanvasScaler, LayoutRebuilder. Nothing is drawn or laid out; the values are kept.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
@@ -31,6 +31,9 @@ namespace UnityEngine.UI {
 	public class GridLayoutGroup : UIBehaviour {
 		public int constraintCount = 2;
 	}
+
+	// a column: automatic navigation finds nothing beside its children (Selectable)
+	public class VerticalLayoutGroup : UIBehaviour { }
 
 	public class CanvasScaler : UIBehaviour {
 		public float scaleFactor = 1;
