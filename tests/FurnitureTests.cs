@@ -76,6 +76,29 @@ public class FurnitureTests {
 		Assert.AreEqual(1, shop.displays.Count);
 	}
 
+	// keyboard and mouse: the carried piece goes where the pointer points on the floor (pixels from the lower left of 1920x1080)
+	[Test]
+	public void Job11_27_Mouse_Places_Where_Pointed_Wheel_Zooms() {
+		Play.NewShop();
+		float height = player.playModeTransposer.m_HeightOffset;
+		Host.Scroll(-1);
+		Host.Frames(60);
+		Assert.Greater(player.playModeTransposer.m_HeightOffset, height + 1f, "the wheel zooms out");
+		Host.Scroll(1);
+		Host.Frames(60);
+		ShopObject table = Buy(1);
+		Host.Point(960, 764); // the floor at (5.5, 3.5), past the back wall
+		Host.Frames(5);
+		Host.Hold(Device.mouseButtons, 0);
+		Assert.AreEqual(500, shop.money, "refused outside the room");
+		Host.Point(1194, 355); // the floor at (6.5, 1)
+		Host.Frames(5);
+		Host.Hold(Device.mouseButtons, 0);
+		Assert.AreEqual(474, shop.money);
+		Assert.AreEqual(6.5f, table.transform.position.x, 0.05f);
+		Assert.AreEqual(1f, table.transform.position.z, 0.05f);
+	}
+
 	[Test]
 	public void Job13_Stock_Display_Pin_Remove_Restock_Upgrade() {
 		Play.NewShop();

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player's part that is not the engine: what a player does to it (hold keys, controls and mouse
-// buttons for some frames, click a UI object) and what the screen shows (every active text), used by the start program
-// (stubs/UnityPlayer) and by the tests that drive the game as a player does.
+// buttons for some frames, move the pointer, turn the wheel, click a UI object) and what the screen shows (every active
+// text), used by the start program (stubs/UnityPlayer) and by the tests that drive the game as a player does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +36,20 @@ namespace UnityEngine {
 		public static void Pad(string name, int frames = 1) {
 			if (Device.style == InControl.InputDeviceStyle.Unknown) Device.style = InControl.InputDeviceStyle.XboxOne;
 			HoldAll(Device.controls, name, frames);
+		}
+
+		// the pointer to screen pixel (x, y), from the lower left of the Screen.width x Screen.height screen; one frame sees the move
+		public static void Point(int x, int y) {
+			Device.mousePosition = new Vector2(x, y);
+			Frames(1);
+		}
+
+		// the wheel turned `steps` notches in one frame (+ away from the user), then still
+		public static void Scroll(int steps) {
+			Device.scroll = steps;
+			Frames(1);
+			Device.scroll = 0;
+			Frames(1);
 		}
 
 		// pointer enter (leaving the previously clicked object), down, up, click; the pointer stays over it for one frame.

@@ -25,7 +25,7 @@ namespace UnityEngine {
 		internal static bool keyActivity, mouseActivity, controlActivity;
 
 		public static void Clear() {
-			keys.Clear(); controls.Clear(); mouseButtons.Clear(); scroll = 0;
+			keys.Clear(); controls.Clear(); mouseButtons.Clear(); scroll = 0; mousePosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
 		}
 
 		// one snapshot per frame: edge state for this frame, then the InControl action sets

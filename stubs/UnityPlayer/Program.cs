@@ -4,6 +4,8 @@
 //   pad NAME [FRAMES]                hold a controller control (InputControlType names), then release
 //                                    (key/pad A+B: held together, released from the last one: e.g. pad LeftBumper+Action1)
 //   mouse Left|Right|Middle [FRAMES] hold a mouse button, then release
+//   point X Y                        move the pointer to screen pixel X, Y (from the lower left of the 1920x1080 screen)
+//   scroll N                         turn the mouse wheel N notches (+ away from the user, - toward)
 //   click NAME[#N]                   pointer click on the active UI object of that name (#N: the N-th of that name)
 //   wait FRAMES                      run frames
 //   screen                           every active non-empty text in hierarchy order as `path: text`, then the selected object
@@ -34,6 +36,8 @@ static class Program {
 				case "key": Host.Key(parts[0], frames); break;
 				case "pad": Host.Pad(parts[0], frames); break;
 				case "mouse": Host.Hold(Device.mouseButtons, Array.IndexOf(new[] { "Left", "Right", "Middle" }, parts[0]), frames); break;
+				case "point": Host.Point(int.Parse(parts[0]), int.Parse(parts[1])); break;
+				case "scroll": Host.Scroll(int.Parse(parts[0])); break;
 				case "click": if (!Host.Click(arg)) Console.WriteLine("no active object named " + arg); break;
 				case "wait": Host.Frames(int.Parse(parts[0])); break;
 				case "screen": Console.Write(Host.Screen()); break;
