@@ -99,6 +99,17 @@ public class FurnitureTests {
 		Assert.AreEqual(1f, table.transform.position.z, 0.05f);
 	}
 
+	// a pad press while the piece carried with keys sits on the player gave the player a NaN push: the next piece never placed
+	[Test]
+	public void Job11_Pad_Cancel_Then_Buy_Again() {
+		Play.NewShop();
+		Buy(1);
+		Host.Pad("Action2");
+		Buy(1);
+		Place();
+		Assert.AreEqual(474, shop.money);
+	}
+
 	[Test]
 	public void Job13_Stock_Display_Pin_Remove_Restock_Upgrade() {
 		Play.NewShop();

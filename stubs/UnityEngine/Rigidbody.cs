@@ -26,6 +26,7 @@ namespace UnityEngine {
 		internal Vector3 pendingVelocityChange;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) {
+			if (!float.IsFinite(force.x + force.y + force.z)) return; // not a number (e.g. a zero-length direction divided by its length): refused, as the engine's physics does
 			switch (mode) {
 				case ForceMode.Force: pendingAcceleration += force / Math.Max(mass, 1e-6f); break;
 				case ForceMode.Acceleration: pendingAcceleration += force; break;
