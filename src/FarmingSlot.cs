@@ -1,6 +1,7 @@
 using UnityEngine;
 
 // A planting spot of a farming station; the plant model grows under its transform
-public class FarmingSlot : MonoBehaviour {
-	public Farming farming { get; set; }
+public class FarmingSlot : MonoBehaviour
+{
+    public Farming farming { get; set; }
 }

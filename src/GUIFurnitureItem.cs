@@ -27,7 +27,8 @@ public class GUIFurnitureItem : MonoBehaviour
 		None,
 		Interact,
 		L3,
-		R3, Y
+		R3,
+		Y
 	}
 
 	[HideInInspector] public bool isActive;

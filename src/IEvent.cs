@@ -1,4 +1,5 @@
-public interface IEvent {
-	void Init(JSONEvent json);
-	GameEvent AsEvent();
+public interface IEvent
+{
+    void Init(JSONEvent json);
+    GameEvent AsEvent();
 }

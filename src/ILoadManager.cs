@@ -1,3 +1,4 @@
-public interface ILoadManager {
-	void LoadData(Scenario scenario = null);
+public interface ILoadManager
+{
+    void LoadData(Scenario scenario = null);
 }

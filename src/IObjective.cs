@@ -1,6 +1,7 @@
-public interface IObjective {
-	void Init(JSONObjective json);
-	void Start(bool showgui = true);
-	void ShouldStart();
-	Objective GetObjective();
+public interface IObjective
+{
+    void Init(JSONObjective json);
+    void Start(bool showgui = true);
+    void ShouldStart();
+    Objective GetObjective();
 }

@@ -1,3 +1,4 @@
 // Marker of the player (Player : MonoBehaviour, IPlayer)
-public interface IPlayer {
+public interface IPlayer
+{
 }

@@ -1,7 +1,8 @@
 using System;
 
 [Serializable]
-public class Level {
-	public int level;
-	public bool unlocked;
+public class Level
+{
+    public int level;
+    public bool unlocked;
 }

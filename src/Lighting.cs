@@ -1,24 +1,28 @@
 using UnityEngine;
 
 // Daylight over a shop day: the sun turns from sunrise to sunset while the shop is open
-public class Lighting : MonoBehaviour {
-	public Transform sun;
-	public float sunrise = 15f;
-	public float sunset = 165f;
-	public float dayProgress;
+public class Lighting : MonoBehaviour
+{
+    public Transform sun;
+    public float sunrise = 15f;
+    public float sunset = 165f;
+    public float dayProgress;
 
-	public void StartDay() {
-		dayProgress = 0f;
-		UpdateSun();
-	}
+    public void StartDay()
+    {
+        dayProgress = 0f;
+        UpdateSun();
+    }
 
-	void Update() {
-		if (!GameManager.gameIsValid || !GameManager.shopIsValid || !GameManager.Shop.IsOpen) { return; }
-		dayProgress = Mathf.Clamp01(1f - GameManager.Game.timeleft / GameManager.Game.timeperday);
-		UpdateSun();
-	}
+    void Update()
+    {
+        if (!GameManager.gameIsValid || !GameManager.shopIsValid || !GameManager.Shop.IsOpen) { return; }
+        dayProgress = Mathf.Clamp01(1f - GameManager.Game.timeleft / GameManager.Game.timeperday);
+        UpdateSun();
+    }
 
-	void UpdateSun() {
-		sun.rotation = Quaternion.Euler(Mathf.Lerp(sunrise, sunset, dayProgress), sun.eulerAngles.y, 0f);
-	}
+    void UpdateSun()
+    {
+        sun.rotation = Quaternion.Euler(Mathf.Lerp(sunrise, sunset, dayProgress), sun.eulerAngles.y, 0f);
+    }
 }

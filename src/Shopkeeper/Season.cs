@@ -1,8 +1,10 @@
-namespace Shopkeeper {
-	public enum Season {
-		Spring = 0,
-		Summer = 1,
-		Fall = 2,
-		Winter = 3
-	}
+namespace Shopkeeper
+{
+    public enum Season
+    {
+        Spring = 0,
+        Summer = 1,
+        Fall = 2,
+        Winter = 3
+    }
 }

@@ -1,5 +1,7 @@
-namespace Shopkeeper {
-	// Imported with `using static` by Player.cs; holds nothing
-	public static class Store {
-	}
+namespace Shopkeeper
+{
+    // Imported with `using static` by Player.cs; holds nothing
+    public static class Store
+    {
+    }
 }

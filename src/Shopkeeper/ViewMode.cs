@@ -1,6 +1,8 @@
-namespace Shopkeeper {
-	public enum ViewMode {
-		Play,
-		Edit
-	}
+namespace Shopkeeper
+{
+    public enum ViewMode
+    {
+        Play,
+        Edit
+    }
 }

@@ -4,45 +4,53 @@
 using System.Collections.Generic;
 using UnityEngine.Events;
 
-public static class DiscordRpc {
-	public struct EventHandlers { }
+public static class DiscordRpc
+{
+    public struct EventHandlers { }
 
-	public class RichPresence {
-		public string state;
-		public string details;
-		public string largeImageKey;
-	}
+    public class RichPresence
+    {
+        public string state;
+        public string details;
+        public string largeImageKey;
+    }
 
-	static string applicationId;
+    static string applicationId;
 
-	public static void Initialize(string applicationId, ref EventHandlers handlers, bool autoRegister, string optionalSteamId) {
-		DiscordRpc.applicationId = applicationId;
-	}
+    public static void Initialize(string applicationId, ref EventHandlers handlers, bool autoRegister, string optionalSteamId)
+    {
+        DiscordRpc.applicationId = applicationId;
+    }
 
-	public static void UpdatePresence(RichPresence presence) {
-		if (applicationId == null) return;
-		System.Console.WriteLine($"[Discord] {presence.details} {presence.state}".TrimEnd());
-	}
+    public static void UpdatePresence(RichPresence presence)
+    {
+        if (applicationId == null) return;
+        System.Console.WriteLine($"[Discord] {presence.details} {presence.state}".TrimEnd());
+    }
 
-	public static void Shutdown() { applicationId = null; }
+    public static void Shutdown() { applicationId = null; }
 }
 
-public static class CloudConnectorCore {
-	public enum QueryType { getObjects, getTable, getAllTables }
+public static class CloudConnectorCore
+{
+    public enum QueryType { getObjects, getTable, getAllTables }
 
-	public class CallBackEventProcessed : UnityEvent<QueryType, List<string>, List<string>> { }
+    public class CallBackEventProcessed : UnityEvent<QueryType, List<string>, List<string>> { }
 
-	public static CallBackEventProcessed processedResponseCallback = new CallBackEventProcessed();
+    public static CallBackEventProcessed processedResponseCallback = new CallBackEventProcessed();
 }
 
-namespace UniRx {
-	internal static class UniRxStandIn { }
+namespace UniRx
+{
+    internal static class UniRxStandIn { }
 }
 
-namespace StOpenNS {
-	internal static class StOpenStandIn { }
+namespace StOpenNS
+{
+    internal static class StOpenStandIn { }
 }
 
-namespace GG.Infrastructure.Utils.Swipe {
-	internal static class SwipeStandIn { }
+namespace GG.Infrastructure.Utils.Swipe
+{
+    internal static class SwipeStandIn { }
 }

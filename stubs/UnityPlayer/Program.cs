@@ -17,37 +17,42 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-static class Program {
-	static void Main(string[] args) {
-		Engine.developmentBuild = Environment.GetEnvironmentVariable("SHOPKEEPER_DEV") == "1";
-		string scene = "Main";
-		for (int i = 0; i < args.Length; i++) {
-			if (args[i] == "--data" && i + 1 < args.Length) Engine.dataPath = Path.GetFullPath(args[++i]);
-			else if (args[i] == "--dev") Engine.developmentBuild = true;
-			else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
-		}
+static class Program
+{
+    static void Main(string[] args)
+    {
+        Engine.developmentBuild = Environment.GetEnvironmentVariable("SHOPKEEPER_DEV") == "1";
+        string scene = "Main";
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--data" && i + 1 < args.Length) Engine.dataPath = Path.GetFullPath(args[++i]);
+            else if (args[i] == "--dev") Engine.developmentBuild = true;
+            else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+        }
 
-		SceneManager.LoadScene(scene);
-		Host.Frames(10);
-		string line;
-		while (!Application.quitRequested && (line = Console.ReadLine()) != null) {
-			string[] word = line.Trim().Split(' ', 2);
-			string arg = word.Length > 1 ? word[1].Trim() : "";
-			string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			int frames = parts.Length > 1 && int.TryParse(parts[1], out int f) ? f : 1;
-			switch (word[0]) {
-				case "key": Host.Key(parts[0], frames); break;
-				case "pad": Host.Pad(parts[0], frames); break;
-				case "mouse": Host.Hold(Device.mouseButtons, Array.IndexOf(new[] { "Left", "Right", "Middle" }, parts[0]), frames); break;
-				case "point": Host.Point(int.Parse(parts[0]), int.Parse(parts[1])); break;
-				case "scroll": Host.Scroll(int.Parse(parts[0])); break;
-				case "click": if (!Host.Click(arg)) Console.WriteLine("no active object named " + arg); break;
-				case "wait": Host.Frames(int.Parse(parts[0])); break;
-				case "screen": Console.Write(Host.Screen()); break;
-				case "quit": return;
-				case "": break;
-				default: Console.WriteLine("unknown command: " + word[0]); break;
-			}
-		}
-	}
+        SceneManager.LoadScene(scene);
+        Host.Frames(10);
+        string line;
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] word = line.Trim().Split(' ', 2);
+            string arg = word.Length > 1 ? word[1].Trim() : "";
+            string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            int frames = parts.Length > 1 && int.TryParse(parts[1], out int f) ? f : 1;
+            switch (word[0])
+            {
+                case "key": Host.Key(parts[0], frames); break;
+                case "pad": Host.Pad(parts[0], frames); break;
+                case "mouse": Host.Hold(Device.mouseButtons, Array.IndexOf(new[] { "Left", "Right", "Middle" }, parts[0]), frames); break;
+                case "point": Host.Point(int.Parse(parts[0]), int.Parse(parts[1])); break;
+                case "scroll": Host.Scroll(int.Parse(parts[0])); break;
+                case "click": if (!Host.Click(arg)) Console.WriteLine("no active object named " + arg); break;
+                case "wait": Host.Frames(int.Parse(parts[0])); break;
+                case "screen": Console.Write(Host.Screen()); break;
+                case "quit": return;
+                case "": break;
+                default: Console.WriteLine("unknown command: " + word[0]); break;
+            }
+        }
+    }
 }
