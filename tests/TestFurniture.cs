@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.TestTools;
 
@@ -190,7 +191,7 @@ public class TestFurniture
             //We make an object out of the prefab.
             GameObject obj = Object.Instantiate(furnitureObj.prefab);
 
-            if (obj.GetComponent<Collider>() == null)
+            if (obj.GetComponent<NavMeshObstacle>() == null)
             {
                 Assert.Fail("(" + furnitureObj.id + " | " + furnitureObj.name + " | " + furnitureObj.prefab.name + ") does not have a Nav Mesh Obstacle");
             }
@@ -504,7 +505,7 @@ public class TestFurniture
             //We make an object out of the prefab.
             GameObject obj = Object.Instantiate(furnitureObj.prefab);
 
-            if (obj.GetComponent<Collider>() == null)
+            if (obj.GetComponent<NavMeshObstacle>() == null)
             {
                 Assert.Fail("(" + furnitureObj.id + " | " + furnitureObj.name + " | " + furnitureObj.prefab.name + ") does not have a Nav Mesh Obstacle");
             }
@@ -782,7 +783,7 @@ public class TestFurniture
             GameObject obj = Object.Instantiate(floorObj.prefab);
 
             if (floorObj.id == "grass")
-                break;
+                continue;
 
             //Check if floors have a collider
             if (obj.GetComponent<Collider>() == null)

@@ -85,7 +85,7 @@ public class TestInteraction {
         player.movement.SetInput(ref player.input);
 
         List<Interactable> checkList = new List<Interactable>();
-        checkList = awareness.all;
+        checkList.AddRange(awareness.all);
 
         CinemachineOrbitalTransposer transposer = player.playModeCamera.GetCinemachineComponent<CinemachineOrbitalTransposer>();
         transposer.m_HeadingBias = 0;

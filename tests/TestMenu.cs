@@ -48,7 +48,8 @@ public class TestMenu
 
         MenuTab[] tabs = {tab1, tab2, tab3};
         
-        Assert.That(tabs.Length == 3);
+        Assert.That(tabs, Has.None.Null);
+        Assert.That(menu.tabs.Count == 3);
     }
     [UnityTest]
     public IEnumerator Can_Add_Menu_Options()

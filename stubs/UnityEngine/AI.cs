@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's navigation (UnityEngine.AI: NavMesh, NavMeshPath, NavMeshAgent, NavMeshSurface).
+// Stand-in for the Unity engine's navigation (UnityEngine.AI: NavMesh, NavMeshPath, NavMeshAgent, NavMeshObstacle, NavMeshSurface).
 // Kept plain: every path is the straight segment and an agent walks straight to its destination at its speed.
 namespace UnityEngine.AI
 {
@@ -54,6 +54,11 @@ namespace UnityEngine.AI
             transform.position = next;
             if (new Vector3(to.x, 0, to.z) != Vector3.zero) transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0, to.z));
         }
+    }
+
+    public class NavMeshObstacle : MonoBehaviour
+    {
+        // agents walk straight, so an obstacle only marks the object
     }
 
     public class NavMeshSurface : MonoBehaviour
