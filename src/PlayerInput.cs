@@ -131,18 +131,22 @@ public class PlayerInput : IPlayerInput
                 actions.LS_Up.AddDefaultBinding(Key.Z);
                 actions.LS_Left.AddDefaultBinding(Key.Q);
                 actions.CamOrbitLeft.AddDefaultBinding(Key.A);
+                actions.LeftBumper.AddDefaultBinding(Key.A);
                 actions.LS_Up.RemoveBinding(new KeyBindingSource(Key.W));
                 actions.LS_Left.RemoveBinding(new KeyBindingSource(Key.A));
                 actions.CamOrbitLeft.RemoveBinding(new KeyBindingSource(Key.Q));
+                actions.LeftBumper.RemoveBinding(new KeyBindingSource(Key.Q));
                 break;
             case "qwerty":
             default:
                 actions.LS_Up.AddDefaultBinding(Key.W);
                 actions.LS_Left.AddDefaultBinding(Key.A);
                 actions.CamOrbitLeft.AddDefaultBinding(Key.Q);
+                actions.LeftBumper.AddDefaultBinding(Key.Q);
                 actions.LS_Up.RemoveBinding(new KeyBindingSource(Key.Z));
                 actions.LS_Left.RemoveBinding(new KeyBindingSource(Key.Q));
                 actions.CamOrbitLeft.RemoveBinding(new KeyBindingSource(Key.A));
+                actions.LeftBumper.RemoveBinding(new KeyBindingSource(Key.A));
                 break;
         }
     }

@@ -130,6 +130,25 @@ public class ProgressionTests
         StringAssert.Contains("prompts/accept/label: Proceed", Host.Screen());
     }
 
+    // job 27: on AZERTY Q is left and A the left bumper (Q on QWERTY): in the buy menu Q keeps the tab, A goes a tab left
+    [Test]
+    public void Azerty_Q_Is_Left_And_A_The_Left_Bumper()
+    {
+        Play.NewShop();
+        Host.Key("Escape");
+        Host.Click("gameSettings");
+        Host.Click("keyboard");
+        Host.Click("cancel");
+        Host.Key("Escape");
+        Host.Key("Tab");
+        Host.Click("RadialButton(Clone)#3");
+        Host.Frames(5);
+        Host.Key("Q");
+        StringAssert.Contains("MenuOptionEntry(Clone)/label: Counter", Host.Screen());
+        Host.Key("A");
+        StringAssert.Contains("MenuOptionEntry(Clone)/label: Trash Bin", Host.Screen());
+    }
+
     // job 28: in a development build F6 ends the day, P a whole season
     [Test]
     public void Development_Build_Debug_Keys_Advance_Days()
