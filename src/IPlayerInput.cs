@@ -39,9 +39,11 @@ public interface IPlayerInput
     bool LeftBumper_Up();
     bool LeftBumper_Down();
     bool LeftTrigger_Up();
+    bool LeftTrigger_Down();
     bool RightBumper_Up();
     bool RightBumper_Down();
     bool RightTrigger_Up();
+    bool RightTrigger_Down();
     bool DPadLeft_Up();
     bool DPadLeft_Down();
     bool DPadLeft_Hold();

@@ -93,7 +93,7 @@ public class Prompts : MonoBehaviour
         }
         else
         {
-            SwitchBinding(BindingSourceType.MouseBindingSource);
+            SwitchBinding(BindingSourceType.DeviceBindingSource);
         }
     }
 
@@ -174,7 +174,7 @@ public class Prompts : MonoBehaviour
 
         if (prompts[6].gameObject.activeSelf)
         {
-            if (App.Input.LeftTrigger_Up())
+            if (App.Input.LeftTrigger_Down())
             {
                 Trigger(PromptType.LeftTrigger);
             }
@@ -182,7 +182,7 @@ public class Prompts : MonoBehaviour
 
         if (prompts[7].gameObject.activeSelf)
         {
-            if (App.Input.RightTrigger_Up())
+            if (App.Input.RightTrigger_Down())
             {
                 Trigger(PromptType.RightTrigger);
             }
@@ -586,8 +586,8 @@ public class Prompts : MonoBehaviour
             case PromptType.LeftStickLeft:
             case PromptType.LeftStickRight:
             case PromptType.RightStick:
-                prompts[19].gameObject.SetActive(show);
-                prompts[19].label.text = text;
+                prompts[(int)prompt].gameObject.SetActive(show);
+                prompts[(int)prompt].label.text = text;
                 break;
             case PromptType.RightStickButton:
                 prompts[20].gameObject.SetActive(show);
@@ -598,8 +598,8 @@ public class Prompts : MonoBehaviour
             case PromptType.RightStickLeft:
             case PromptType.RightStickRight:
             case PromptType.Select:
-                prompts[25].gameObject.SetActive(show);
-                prompts[25].label.text = text;
+                prompts[(int)prompt].gameObject.SetActive(show);
+                prompts[(int)prompt].label.text = text;
                 break;
             case PromptType.Start:
                 prompts[26].gameObject.SetActive(show);
@@ -674,11 +674,11 @@ public class Prompts : MonoBehaviour
                 break;
         }
         
-        GetPrompt(type).graphic.color = highlightColor;
+        prompts[8].graphic.color = highlightColor;
 
         yield return new WaitUntil(() => ReleaseCondition(type));
 
-        GetPrompt(type).graphic.color = normalColor;
+        prompts[8].graphic.color = normalColor;
         prompts[8].graphic.sprite = GetSprite(8);
     }
 
@@ -883,10 +883,10 @@ public class Prompts : MonoBehaviour
                 entry = prompts[5];
                 break;
             case KeyCode.LeftControl:
-                entry = prompts[16];
+                entry = prompts[14];
                 break;
             case KeyCode.LeftShift:
-                entry = prompts[17];
+                entry = prompts[20];
                 break;
         }
 
@@ -914,7 +914,7 @@ public class Prompts : MonoBehaviour
         {
             case Mouse.PositiveScrollWheel:
             case Mouse.NegativeScrollWheel:
-                entry = prompts[13];
+                entry = prompts[19];
                 break;
         }
 
@@ -948,6 +948,8 @@ public class Prompts : MonoBehaviour
 
     public void SwitchBinding (BindingSourceType binding)
     {
+        BindingSourceType previous = this.binding;
+        this.binding = binding;
         switch (binding)
         {
             case BindingSourceType.None:
@@ -956,17 +958,15 @@ public class Prompts : MonoBehaviour
                 SwapSprites(pcSprites);
                 spriteAsset.spriteSheet = pcSpriteSheet;
                 spriteAsset.material.mainTexture = pcSpriteSheet;
-                if (this.binding == BindingSourceType.DeviceBindingSource)
+                if (previous == BindingSourceType.DeviceBindingSource)
                     Refresh();
                 break;
             case BindingSourceType.DeviceBindingSource:
                 SwitchDevice(InputManager.ActiveDevice);
-                if (this.binding == BindingSourceType.KeyBindingSource || this.binding == BindingSourceType.MouseBindingSource)
+                if (previous == BindingSourceType.KeyBindingSource || previous == BindingSourceType.MouseBindingSource)
                     Refresh();
                 break;
         }
-
-        this.binding = binding;
     }
 
     void SwapSprites(List<Sprite> sprites)
