@@ -110,6 +110,9 @@ public class GUIConfirmation : GUIBase
     }
     public void Choice(UnityAction acceptCallback, UnityAction cancelCallback, string acceptText = "okay", string cancelText = "no")
     {
+        if (acceptText == "okay") acceptText = Translator.Translate(acceptText);
+        if (cancelText == "no") cancelText = Translator.Translate(cancelText);
+
         UnityAction onClickAccept = delegate
         {
             if (acceptCallback != null) acceptCallback();

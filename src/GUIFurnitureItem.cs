@@ -223,7 +223,7 @@ public class GUIFurnitureItem : MonoBehaviour
 		float t = 0;
 		while (t < 1f)
 		{
-			if (App.Input.LeftMouseButton_Up() || App.Input.LSButton_Up() || App.Input.Interact_Up () || (App.Input.InputType () != BindingSourceType.DeviceBindingSource && !CursorInsideRect)) HoldProgress (false, true);
+			if (App.Input.LeftMouseButton_Up() || App.Input.LSButton_Up() || App.Input.Interact_Up () || (App.Input.InputType () != BindingSourceType.DeviceBindingSource && !CursorInsideRect)) { HoldProgress (false, true); yield break; }
 			_holdProgress.fillAmount = Mathf.Lerp (0f, 1f, _easeCurve.Evaluate(t));
 			t += Time.deltaTime / duration;
 			yield return null;

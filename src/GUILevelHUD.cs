@@ -78,8 +78,8 @@ public class GUILevelHUD : MonoBehaviour
         }
 
         // Final fill amount
-        progressActual.fillAmount = t % 1;
-        progressLerp.fillAmount = t % 1;
+        progressActual.fillAmount = toLevel >= tiers.Length - 1 ? 1 : t % 1;
+        progressLerp.fillAmount = toLevel >= tiers.Length - 1 ? 1 : t % 1;
         label.text = labelPrefix + Mathf.FloorToInt(Mathf.Lerp((float)fromlevel, (float)toLevel, lerpCurve.Evaluate(timeElasped)) + 1).ToString();
 
         routine = null;

@@ -74,6 +74,7 @@ public class GUIMainMenu : MonoBehaviour
     public GameObject loadShopPanel;
     public ToggleGroup loadShopToggles;
     public List<MenuToggle> loadShopSlots;
+    MenuToggle.OnSelectDelegate[] loadShopSelect;
 
     [Header("Settings Panel")]
     public GUISettings settingsPanel;
@@ -319,6 +320,7 @@ public class GUIMainMenu : MonoBehaviour
                 foreach (MenuToggle t in loadShopSlots)
                 {
                     t.isOn = false;
+                    t.onSelect = loadShopSelect[loadShopSlots.IndexOf(t)];
                 }
                 headerLabel.gameObject.SetActive(false);
                 break;
@@ -341,6 +343,7 @@ public class GUIMainMenu : MonoBehaviour
                 break;
             case Panel.Confirmation:
                 confirmation.gameObject.SetActive(false);
+                confirmationPrompts.cancel.onClick.RemoveAllListeners();
                 confirmationDescription.text = "Are you sure you want to do this?";
                 break;
         }
@@ -420,6 +423,7 @@ public class GUIMainMenu : MonoBehaviour
             case Panel.LoadShop:
                 logo.SetActive(true);
 
+                loadShopSelect = loadShopSlots.Select(t => t.onSelect).ToArray();
                 for (int i = 0; i < loadShopSlots.Count; i++)
                 {
                     if (!App.SaveManager.SaveExists(App.SaveManager.IntToFileName(i)))
@@ -667,7 +671,7 @@ public class GUIMainMenu : MonoBehaviour
             if (dev.level != "Intern")
             {
                 credits += "\n";
-                credits += dev.firstname + " " + dev.lastname + " - " + (dev.level != dev.role ? dev.level + " " + dev.role : string.Empty);
+                credits += dev.firstname + " " + dev.lastname + " - " + (dev.level != dev.role ? dev.level + " " + dev.role : dev.role);
             }
         }
         credits += "\n\n<b>" + Translator.Translate("interns") + "</b>";

@@ -81,6 +81,7 @@ public class GUIMoney : MonoBehaviour
             }
 
             // We should only wait for the transaction we want to be the source of truth. Defaulting to the last transaction for now
+            yield return lastTransaction;
             while (lastTransaction != null) {
                 yield return null;
             }

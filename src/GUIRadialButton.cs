@@ -41,11 +41,11 @@ public class GUIRadialButton : Button, IUpdateSelectedHandler, ISelectHandler, I
         {
             if (App.Input.Interact_Down())
             {
-                App.Audio.SubmitUp();
+                animator.SetTrigger("Pressed");
             }
             else if (App.Input.Interact_Up())
             {
-                animator.SetTrigger("Pressed");
+                App.Audio.SubmitUp();
             }
         }
     }

@@ -66,7 +66,7 @@ public class GUITask : MonoBehaviour
         while((dir ? label.fontSize/12 : 1 - label.fontSize/12) < 1)
         {
             label.margin = Vector4.Lerp(marginStart, marginEnd, dir ? label.fontSize/12 : 1 - label.fontSize/12);
-            spacer.minHeight = (!dir ? label.fontSize/12 : 1 - label.fontSize/12) * 2;
+            spacer.minHeight = label.fontSize/12 * 2;
             yield return null;
         }
         label.margin = marginEnd;

@@ -140,7 +140,7 @@ public class GameUI : MonoBehaviour
         Menu menu = OpenMenu(Translator.Translate("inventory"), true);
 
         // Add tabs:
-        if (GameManager.Shop.inventory.Count > 0)
+        if (GameManager.Shop.inventory != null && GameManager.Shop.inventory.Count > 0)
         {
             MenuTab invTab = menu.AddTab(Translator.Translate("items"));
             invTab.AddOptions(false).ShowInventoryItems();
@@ -503,7 +503,7 @@ public class GameUI : MonoBehaviour
                     GameManager.GameUI.Confirmation(Translator.Translate("noItemsSelected"));
                 }
             }
-            Analytics.TrackStat("bought", (items.Count + 1));
+            Analytics.TrackStat("bought", items.Count);
             if (cost != 0) GameManager.Shop.ModMoney(-cost);
 
             if (items.Count > 0 && GameManager.GameUI.menu != null)

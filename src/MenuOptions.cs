@@ -311,7 +311,7 @@ public class MenuOptions : MenuContent
         int newPrice = traderPrice == -1 ? item.buyprice : traderPrice; // if -1, then player is buying directly from shopkeeper menu.
         int diff = (traderPrice == -1? item.buyprice : traderPrice) - item.GetBasePrice();
         float diffPercentageResult = ((float)newPrice - (float)item.GetBasePrice()) / (float)item.GetBasePrice() * 100;
-        string diffPercentage = diffPercentageResult.ToString(((float)item.GetBasePrice() - (float)newPrice) % 1 == 0  ? "F0" : "F2");
+        string diffPercentage = diffPercentageResult.ToString(diffPercentageResult % 1 == 0  ? "F0" : "F2");
 
         if (entry.GetType() == typeof(Item))
         {
@@ -1044,7 +1044,7 @@ public class MenuOptions : MenuContent
         }
 
         if (entries.Count > 0)
-            GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);  
+            GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);
     }
 
     public void ShowObjectives()
@@ -1067,7 +1067,8 @@ public class MenuOptions : MenuContent
             AddObjectiveEntry(objective);
         }
 
-        GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);  
+        if (entries.Count > 0)
+            GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);
     }
 
     private UnityAction UpdateScrollRectPosition(MenuOptionEntry selectedEntry)

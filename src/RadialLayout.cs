@@ -5,6 +5,7 @@ public class RadialLayout : UIBehaviour, ISelectHandler, IDeselectHandler
 {
     public AnimationCurve curve;
     public float distance = 88;
+    DrivenRectTransformTracker tracker;
 
     public void OnSelect(BaseEventData eventData)
     {
@@ -23,7 +24,6 @@ public class RadialLayout : UIBehaviour, ISelectHandler, IDeselectHandler
 
     public void CalculateRadial()
     {
-        DrivenRectTransformTracker tracker = new DrivenRectTransformTracker();
         tracker.Clear();
 
         if (transform.childCount == 0)

@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Reflection;
 using NUnit.Framework;
 using UnityEngine;
+using UnityEngine.UI;
 
 // Jobs 9, 11, 12, 13, 14, 23 played in a new shop (room x 3..7, z 0..3; the player at (5.5, 0, 2); stick down = toward the entrance)
 [PlayFixture]
@@ -130,6 +132,8 @@ public class FurnitureTests
         Host.Pad("DPadRight");
         Host.Pad("Action1");
         Assert.AreEqual("wood", table.items[0].item.id);
+        Image hold = (Image)typeof(GUIFurnitureItem).GetField("_holdProgress", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameManager.GameUI.furnitureGUI.inventoryGUI._items["wood"]);
+        Assert.AreEqual(0f, hold.fillAmount, "a press let go before the hold completes leaves its bar empty");
         Assert.AreEqual(3, shop.inventory["wood"].Count);
         StringAssert.Contains("_itemLabel: Wood", Host.Screen());
         Host.Pad("RightStickButton");
@@ -211,6 +215,20 @@ public class FurnitureTests
         Host.Key("Escape");
         Host.Frames(10);
         Assert.IsInstanceOf<RadialMenu>(GameManager.GameUI.uiList.Single(), "back to the options radial");
+    }
+
+    // menus with nothing to list still open: the overview with no objective started or done, the inventory with no items but furniture
+    [Test]
+    public void Overview_And_Inventory_Open_With_Nothing_To_List()
+    {
+        Play.NewShop();
+        GameManager.Game.activeobjectives.Clear();
+        Radial(2);
+        StringAssert.Contains("label: Events", Host.Screen(), "every tab built");
+        Host.Key("Escape");
+        shop.AddFurniture(GameManager.Game.Furniture["furniture"]["table"].DeepCopy());
+        shop.inventory = null;
+        Assert.IsNotNull(GameManager.GameUI.OpenInventory());
     }
 
     // rules the jobs rest on

@@ -42,6 +42,12 @@ public class TitleTests
         Host.Key("RightArrow");
         Host.Click("accept");
         StringAssert.Contains("A shop is already saved in this slot", Host.Screen());
+        Host.Key("Escape");
+        Host.Key("Escape");
+        StringAssert.Contains("footerLabel: Select a slot to begin", Host.Screen(), "Escape leaves the difficulty after a declined overwrite");
+        Host.Click("accept");
+        Host.Key("RightArrow");
+        Host.Click("accept");
         Host.Click("yes");
         Host.Frames(30);
         Assert.AreEqual("Game", SceneManager.GetActiveScene().name);
