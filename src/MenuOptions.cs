@@ -1044,7 +1044,7 @@ public class MenuOptions : MenuContent
         }
 
         if (entries.Count > 0)
-            GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);
+            GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);  
     }
 
     public void ShowObjectives()
@@ -1068,7 +1068,7 @@ public class MenuOptions : MenuContent
         }
 
         if (entries.Count > 0)
-            GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);
+            GameManager.GameUI.eventSystem.SetSelectedGameObject(entries[0].gameObject);  
     }
 
     private UnityAction UpdateScrollRectPosition(MenuOptionEntry selectedEntry)
