@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Shopkeeper;
 using UnityEngine;
@@ -473,7 +474,7 @@ public class SaveManager
 
         BinaryFormatter formatter = new BinaryFormatter();
 
-        FileStream stream = File.Create(PATH + filename + ".shop");
+        using FileStream stream = File.Create(PATH + filename + ".shop");
 
         formatter.Serialize(stream, new SaveHolder());
         stream.Close();
@@ -484,9 +485,9 @@ public class SaveManager
 
     public SaveHolder LoadFile(string filename)
     {
-        BinaryFormatter formatter = new BinaryFormatter();
+        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveBinder() };
 
-        FileStream stream = File.Open(PATH + filename + ".shop", FileMode.Open);
+        using FileStream stream = File.Open(PATH + filename + ".shop", FileMode.Open);
 
         SaveHolder file = (SaveHolder)formatter.Deserialize(stream);
         stream.Close();
@@ -610,5 +611,24 @@ public class SaveManager
         }
 
         return output;
+    }
+}
+
+// Lets a save name only the game's own save types and the System types they are made of
+class SaveBinder : SerializationBinder
+{
+    static readonly Type[] generics = { typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), EqualityComparer<int>.Default.GetType().GetGenericTypeDefinition() };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        Type type = Type.GetType(typeName + ", " + assemblyName);
+        if (type == null || !Allowed(type)) throw new SerializationException("Not a save type: " + typeName);
+        return type;
+    }
+
+    static bool Allowed(Type type)
+    {
+        if (type.IsGenericType) return generics.Contains(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(Allowed);
+        return type.Assembly == typeof(SaveHolder).Assembly || type.IsPrimitive || type == typeof(string);
     }
 }
