@@ -92,11 +92,14 @@ public class Game
         {
             _items = value;
             ObtainedItems = new Dictionary<string, List<string>>();
+            Items = new Dictionary<string, Item>();
+            items = new List<Item>();
+            ItemsByTag = new Dictionary<string, List<Item>>();
             //start tabs
             foreach (KeyValuePair<string, List<Item>> pair in value)
             {
-                Items = pair.Value.ToDictionary(x => x.id, x => x);
-                items = pair.Value;
+                Items = Items.Concat(pair.Value.ToDictionary(x => x.id, x => x)).ToDictionary(x => x.Key, x => x.Value);
+                items.AddRange(pair.Value);
                 //start items
                 foreach (Item item in pair.Value)
                 {

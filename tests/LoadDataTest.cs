@@ -57,6 +57,22 @@ public class LoadDataTest{
         Assert.IsTrue(no_error);
     }
 
+    [Test]
+    //Test item data in two tabs: the items of every tab can be looked up
+    public void LoadItemsFromTwoTabs()
+    {
+        GameManager.Game = new Game();
+        ItemManager IM = new ItemManager();
+        IM.LoadData(null);
+        List<Item> all = IM.items["items"];
+        GameManager.Game.__items = new Dictionary<string, List<Item>> { { "items", all.Take(5).ToList() }, { "more", all.Skip(5).ToList() } };
+        foreach (Item item in all)
+        {
+            Assert.AreSame(item, GameManager.Game.Items[item.id]);
+        }
+        CollectionAssert.AreEqual(all, GameManager.Game.items);
+    }
+
     //Test the item that was just loaded into the ItemManager object
     //The item variable is the data from SQL
     public bool TestItem( Item item, int row ){

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,21 +7,9 @@ using UnityEngine.SceneManagement;
 [PlayFixture]
 public class ProgressionTests
 {
-    // a player never runs a "Test" scene (no scenario, no tutorial there): that flag sticks once one has loaded in this process
-    static readonly FieldInfo testScene = typeof(GameManager).GetField("_testScene", BindingFlags.NonPublic | BindingFlags.Static);
-    object wasTestScene;
-
-    [SetUp]
-    public void NotATestScene()
-    {
-        wasTestScene = testScene.GetValue(null);
-        testScene.SetValue(null, false);
-    }
-
     [TearDown]
     public void Restore()
     {
-        testScene.SetValue(null, wasTestScene);
         Engine.developmentBuild = false;
     }
 
@@ -80,7 +67,7 @@ public class ProgressionTests
         Assert.Greater(wood.sellprice, PriceWithout(wood, summer));
     }
 
-    // job 22: the scenario setting "marketplace" starts its level objectives and summer at day 27
+    // job 22: the scenario setting "marketplace" starts its level objectives and summer at day 27; its item tags count each item once
     [Test]
     public void Marketplace_Scenario_Starts_Its_Objectives_And_Event()
     {
@@ -96,6 +83,8 @@ public class ProgressionTests
         Assert.IsFalse(Active("cashonhand1"));
         Assert.IsTrue(GameManager.GameUI.eventsHUD.events.ContainsKey("summer"));
         Assert.IsFalse(GameManager.Player.canEditShopLayout);
+        GameManager.Shop.AddItem("linen");
+        Assert.IsFalse(GameManager.Shop.HasResource(GameManager.Game.Items["tunic"].craftingcost), "one linen is not the two cloth of a tunic");
     }
 
     // job 26: a week ends: the rent is paid, shown as a transaction, a notification, the money and the date
