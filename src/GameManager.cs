@@ -14,10 +14,7 @@ public class GameManager : MonoBehaviour
     {
         get
         {
-            if(SceneManager.GetActiveScene().name.Contains("Test"))
-            {
-                _testScene = true;
-            }
+            _testScene = SceneManager.GetActiveScene().name.Contains("Test");
             return _testScene;
         }
     }
@@ -498,6 +495,7 @@ public class GameManager : MonoBehaviour
         Counter.Wipe();
         Game.skiptutorial = false;
         _scenario = string.Empty;
+        initdone = false;
     }
     //end Destroy
 

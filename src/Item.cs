@@ -61,7 +61,7 @@ public class Item : Base
         firstlevelamount = i.firstlevelamount;
         difficultymodifier = i.difficultymodifier;
         stacksize = i.stacksize == 0 ? 1 : i.stacksize;
-        amount = i.stacksize;
+        amount = _stacksize;
 
         placement = i.placement;
         category = i.category;

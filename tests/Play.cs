@@ -11,8 +11,6 @@ public static class Play
     public static void Start(string scene = "Main")
     {
         Engine.Reset();
-        // a fresh run: GameManager's "a Test scene was loaded" flag sticks for the process otherwise
-        typeof(GameManager).GetField("_testScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         Device.Clear();
         Engine.dataPath = Path.Combine(Path.GetTempPath(), "shopkeeper-test-" + Path.GetRandomFileName());
         SceneManager.LoadScene(scene);
