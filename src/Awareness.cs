@@ -166,7 +166,7 @@ public class Awareness : MonoBehaviour
                     {
                         dpadSelect = inRange.IndexOf(closest);
                     }
-                    if (dpadSelect == 0) { dpadSelect = inRange.Count; }
+                    if (dpadSelect <= 0) { dpadSelect = inRange.Count; }
                     dpadSelect -= 1;
                     Highlight(inRange[dpadSelect], true);
                 }

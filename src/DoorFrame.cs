@@ -78,6 +78,7 @@ public class DoorFrame : MonoBehaviour
 
         if (!dir)
         {
+            Destroy(doorRenderer.material);
             doorRenderer.material = originalMaterial;
         }
 

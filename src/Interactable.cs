@@ -459,13 +459,16 @@ public class Interactable : MonoBehaviour
         {
             foreach (var rend in renderers)
             {
-                var rendMats = rend.materials;
+                var rendMats = rend.sharedMaterials;
                 for (int i = 0; i < rendMats.Length; i++)
                 {
                     for (int j = 0; j < originalMaterials.Count; j++)
                     {
                         if (rendMats[i].name == originalMaterials[j].name + " (Instance)")
+                        {
+                            Destroy(rendMats[i]);
                             rendMats[i] = originalMaterials[j];
+                        }
                     }
                 }
                 rend.materials = rendMats;

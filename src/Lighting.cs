@@ -23,6 +23,7 @@ public class Lighting : MonoBehaviour
 
     void UpdateSun()
     {
-        sun.rotation = Quaternion.Euler(Mathf.Lerp(sunrise, sunset, dayProgress), sun.eulerAngles.y, 0f);
+        // the heading from the sun's right axis: past 90 degrees of pitch the read-back Euler yaw turns by 180
+        sun.rotation = Quaternion.Euler(Mathf.Lerp(sunrise, sunset, dayProgress), Quaternion.LookRotation(Vector3.Cross(sun.right, Vector3.up)).eulerAngles.y, 0f);
     }
 }

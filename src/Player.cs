@@ -946,6 +946,7 @@ public class Player : MonoBehaviour, IPlayer
 					objectToPlace.interactable.onPlaced.Invoke();
 					objectToPlace.transform.position = previousObjectPosition;
 					objectToPlace.transform.rotation = previousObjectRotation;
+					App.Audio.CancelPlaceFurniture();
 
 					movement.Reset();
 					return true;
@@ -1086,7 +1087,7 @@ public class Player : MonoBehaviour, IPlayer
 			if (objectToPlace.paidFor)
 			{ // We have already paid for the item, send it back to where it was.
 				objectToPlace.onSold.Invoke();
-				GameManager.Shop.ModMoney(objectToPlace.furniture.buyprice);
+				if (objectToPlace.furniture != null) GameManager.Shop.ModMoney(objectToPlace.furniture.buyprice);
 			}
 
 			// Remove mounting points
@@ -1106,6 +1107,7 @@ public class Player : MonoBehaviour, IPlayer
 			// Destroy the object!
 			objectToPlace.Destroy();
 			objectToPlace = null;
+			App.Audio.CancelPlaceFurniture();
 		}
 
 		// Unmute everything
@@ -1116,7 +1118,6 @@ public class Player : MonoBehaviour, IPlayer
 
 		// Deactivate cost indicator
 		GameManager.GameUI.CostIndicator(false);
-		App.Audio.CancelPlaceFurniture();
 	}
 
 	Vector3 RelativeCursorPosition()

@@ -12,6 +12,7 @@ public class PreviewBounds : MonoBehaviour
         if (GetComponent<Collider>())
         {
             bounds = GetComponent<Collider>().bounds;
+            bounds.center -= transform.position;
         }
     }
 

@@ -193,7 +193,7 @@ public class Shop {
 			applevel = Mathf.Clamp(applevel, 1, maxlevel);
 
 			if(applevel > appeallevel.level) {
-				GameManager.GameUI.notification.ShopAppeal(appeallevel);
+				GameManager.GameUI.notification.ShopAppeal(GameManager.Game.AppealLevels[applevel]);
 				appeallevel = GameManager.Game.AppealLevels[applevel];
 			}
 		}

@@ -47,6 +47,31 @@ public class FurnitureTests
         StringAssert.Contains("Open shop", Host.Screen(), "selection label");
     }
 
+    // D-pad left held, the pointer moved over nothing (mouse mode: no closest), then let go: the last in range, no exception
+    [Test]
+    public void Job9_DPad_Left_Let_Go_In_Mouse_Mode_Selects_The_Last()
+    {
+        Play.NewShop();
+        Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.8f));
+        Play.Place<Display>("table", new Vector3(6.3f, 0, 2f));
+        Host.Frames(5);
+        Assert.AreEqual(2, player.awareness.inRange.Count);
+        var errors = new System.Collections.Generic.List<string>();
+        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Exception) errors.Add(message); };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            Device.controls.Add("DPadLeft");
+            Host.Frames(2);
+            Host.Point(20, 20);
+            Device.controls.Remove("DPadLeft");
+            Host.Frames(1);
+        }
+        finally { Application.logMessageReceived -= onLog; }
+        CollectionAssert.IsEmpty(errors);
+        Assert.IsTrue(player.awareness.inRange[1].selectedState);
+    }
+
     [Test]
     public void Job11_Buy_By_Category_Place_Rotate_Clone_Move_Sell()
     {

@@ -92,6 +92,19 @@ public class ShopDayTests
     }
 
     [Test]
+    public void The_Sun_Keeps_Its_Heading_Past_Midday()
+    {
+        NewShopWithStock();
+        OpenShop();
+        GameManager.Game.timeleft = GameManager.Game.timeperday * 0.4f;
+        for (int i = 0; i < 3; i++)
+        {
+            Host.Frames(1);
+            Assert.AreEqual(1f, GameManager.Lighting.sun.right.x, 0.001f, "frame " + i);
+        }
+    }
+
+    [Test]
     public void The_Entrance_Opens_Only_With_A_Display_And_A_Counter()
     {
         Play.NewShop();
