@@ -111,7 +111,7 @@ public class GameEvent : IEvent
 		weight = e.weight;
 		startevent = e.startevent;
 
-		if (day - leadup < 0)
+		if (day - leadup <= 0)
 		{
 			startseasonint = seasonint - 1;
 			startday = (25 * startseasonint) + 25 - (leadup - day);
@@ -119,7 +119,7 @@ public class GameEvent : IEvent
 		else
 		{
 			startseasonint = seasonint;
-			startday = (25 * startseasonint) + 1;
+			startday = (25 * startseasonint) + day - leadup;
 		}
 	}
 	
@@ -206,6 +206,7 @@ public class GameEvent : IEvent
 				if (dayspassed > leadup)
 				{
 					state = State.Active;
+					dayspassed = 0;
 				}
 				break;
 			case State.Active:
@@ -218,6 +219,7 @@ public class GameEvent : IEvent
 					else
 					{
 						state = State.Falloff;
+						dayspassed = 0;
 					}
 				}
 				break;

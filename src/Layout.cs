@@ -576,6 +576,7 @@ public class Layout {
         }
         if (nodes[posit.x, posit.y] is FloorNode) {
             if (nodes[posit.x, posit.y].bought == false && editstate == EditState.Buy) {
+                DestroyNode(posit.x, posit.y);
                 nodes[posit.x, posit.y] = new FloorNode(selectedfloor.id, posit.x, posit.y, selectedfloor.obj, true, true);
                 UpdateTile(posit);
 
@@ -757,7 +758,7 @@ public class Layout {
         int currentTiles = GetFloorCount(nodes);
         if (previousTiles > currentTiles) { //selling
             for (int i = 0; i < Mathf.Abs(currentTiles - previousTiles); i++) {
-                difference -= GetCurrentTilePrice(previousTiles + i - 1);
+                difference -= GetCurrentTilePrice(previousTiles - i - 1);
             }
         } else {
             for (int i = 0; i < currentTiles - previousTiles; i++) {

@@ -52,7 +52,7 @@ public class MarketplaceScenario : Scenario
         for (int i = 1; i != 6; i++)
         {
             GetLevel(i).amountmodifier[0] = 5;
-            GetLevel(1).amountmodifier[1] = 7;
+            GetLevel(i).amountmodifier[1] = 7;
         }
 
         RemoveTag("tunic", "starter");

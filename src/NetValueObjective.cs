@@ -16,7 +16,7 @@ public class NetValueObjective : Objective
         
         UpdateProgress((float)netValue / (float)amount);
         
-        if (netValue > amount)
+        if (netValue >= amount)
             Done();
     }
 

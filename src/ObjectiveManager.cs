@@ -24,7 +24,7 @@ public class ObjectiveManager : LoadManagerRuntime, ILoadManager
             {
                 continue;
             }
-            if (ui.scenario == "x" && scenario != null && !scenario.objectives_enabled.Contains(ui.id))
+            if (ui.scenario == "x" && (scenario == null || !scenario.objectives_enabled.Contains(ui.id)))
             {
                 continue; //Skip object creation if we're that is only used by the scenario, and we don't have the corresponding scenario
             }

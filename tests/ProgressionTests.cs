@@ -96,6 +96,7 @@ public class ProgressionTests
         Assert.IsFalse(Active("cashonhand1"));
         Assert.IsTrue(GameManager.GameUI.eventsHUD.events.ContainsKey("summer"));
         Assert.IsFalse(GameManager.Player.canEditShopLayout);
+        for (int level = 1; level <= 5; level++) CollectionAssert.AreEqual(new[] { 5, 7 }, GameManager.Game.ShopLevels[level].amountmodifier, "level " + level);
     }
 
     // job 26: a week ends: the rent is paid, shown as a transaction, a notification, the money and the date
@@ -250,11 +251,30 @@ public class ProgressionTests
         for (int i = 0; i < 3; i++) war.ProcessDayEnd();
         Assert.AreEqual(GameEvent.State.Active, war.state);
         Assert.AreEqual(before + 171 + 15, iron.sellprice); // item +171, category resource +15
-        for (int i = 0; i < 10; i++) war.ProcessDayEnd();
+        for (int i = 0; i < 9; i++) war.ProcessDayEnd();
+        Assert.AreEqual(GameEvent.State.Active, war.state, "active for its 10 days, not counting the leadup");
+        war.ProcessDayEnd();
         Assert.AreEqual(GameEvent.State.Falloff, war.state);
-        for (int i = 0; i < 3; i++) war.ProcessDayEnd();
+        Assert.Greater(iron.sellprice, before, "the falloff eases the price back");
+        for (int i = 0; i < 2; i++) war.ProcessDayEnd();
+        Assert.IsTrue(GameManager.Game.activeevents.Contains(war), "falloff lasts its days");
+        war.ProcessDayEnd();
         Assert.IsFalse(GameManager.Game.activeevents.Contains(war));
         Assert.IsFalse(GameManager.GameUI.eventsHUD.events.ContainsKey("war"));
         Assert.AreEqual(before, iron.sellprice);
+    }
+
+    [Test]
+    public void Annual_Event_Starts_Its_Leadup_Days_Before_Its_Day()
+    {
+        DevShop();
+        GameEvent fair = new GameEvent(new JSONEvent { id = "fair", type = "annual", season = 0, day = 10, leadup = 2, duration = 3 });
+        GameManager.Game.events.Add(fair);
+        Days(6);
+        Assert.IsFalse(GameManager.Game.activeevents.Contains(fair));
+        Days(1);
+        StringAssert.Contains("date/label: Day 8, Spring", Host.Screen());
+        Assert.IsTrue(GameManager.Game.activeevents.Contains(fair));
+        Assert.AreEqual(GameEvent.State.Leadup, fair.state);
     }
 }

@@ -54,6 +54,7 @@ public class ShopBuilderTests
         Host.Hold(Device.mouseButtons, 0);
         Assert.IsTrue(Grid.nodes[15, 3].bought && Grid.nodes[17, 3].bought);
         Assert.IsInstanceOf<WallNode>(Grid.nodes[11, 4]);
+        Assert.IsFalse(Object.FindObjectsOfType<Transform>().Any(t => t.name == "BuyableTile(Clone)" && t.position.z == 1.5f && t.position.x >= 7.5f && t.position.x <= 8.5f), "bought tiles leave no buyable tile behind");
         StringAssert.Contains("Cost: " + Grid.totalCost, Host.Screen());
         int shown = Grid.totalCost;
         Assert.Greater(shown, 0);
@@ -73,6 +74,18 @@ public class ShopBuilderTests
         Assert.AreEqual(Shopkeeper.ViewMode.Play, GameManager.Player.viewMode);
         Assert.AreEqual(before, Layout());
         Assert.AreEqual(money - shown, GameManager.Shop.money);
+
+        // both tiles sold back with the mouse: refunded what they cost
+        Radial(1);
+        foreach (int x in new[] { 15, 17 })
+        {
+            Vector3 tile = Camera.main.WorldToScreenPoint(Grid.nodes[x, 3].instantiated.transform.position);
+            Host.Point((int)tile.x, (int)tile.y);
+            Host.Hold(Device.mouseButtons, 0);
+        }
+        Assert.IsFalse(Grid.nodes[15, 3].bought || Grid.nodes[17, 3].bought);
+        Radial(1, 5);
+        Assert.AreEqual(money, GameManager.Shop.money);
     }
 
     static bool FenceShown(float x, float z)
