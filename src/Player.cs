@@ -290,6 +290,7 @@ public class Player : MonoBehaviour, IPlayer
 								// Even while using the controller, calling these anounce that user has input and allows for nodes to show
 								GameManager.Shop.Grid.SetMouseDownState();
 								GameManager.Shop.Grid.HandleInteract();
+								GameManager.Shop.Grid.ResetMouseState();
 							}
 
 							// Walls = DPad Hold + DPad, Floor plane = Just DPad

@@ -88,6 +88,19 @@ public class ShopBuilderTests
         Assert.AreEqual(money, GameManager.Shop.money);
     }
 
+    // a tile sold with the pad, then the mouse moved onto another tile: that tile is left as it is
+    [Test]
+    public void Pad_Sell_Then_Mouse_Moved_Leaves_The_Tile_Under_It()
+    {
+        EditMode();
+        Pad("DPadRight", "DPadRight", "Action1", "DPadRight", "Action1", "Action1");
+        Assert.IsFalse(Grid.nodes[17, 3].bought);
+        Vector3 tile = Camera.main.WorldToScreenPoint(Grid.nodes[15, 3].instantiated.transform.position);
+        Host.Point((int)tile.x, (int)tile.y);
+        Host.Key("Tab");
+        Assert.IsTrue(Grid.nodes[15, 3].bought);
+    }
+
     static bool FenceShown(float x, float z)
     {
         return Object.FindObjectsOfType<Transform>().Single(t => t.name == "Fence(Clone)" && t.position == new Vector3(x, 0, z)).GetChild(0).gameObject.activeSelf;
