@@ -98,11 +98,11 @@ public class Game
             //start tabs
             foreach (KeyValuePair<string, List<Item>> pair in value)
             {
-                Items = Items.Concat(pair.Value.ToDictionary(x => x.id, x => x)).ToDictionary(x => x.Key, x => x.Value);
                 items.AddRange(pair.Value);
                 //start items
                 foreach (Item item in pair.Value)
                 {
+                    Items.Add(item.id, item);
                     // Add to Tags
                     foreach (string tag in item.tags)
                     {

@@ -58,19 +58,14 @@ public class FurnitureTests
         Play.Place<Display>("table", new Vector3(6.3f, 0, 2f));
         Host.Frames(5);
         Assert.AreEqual(2, player.awareness.inRange.Count);
-        var errors = new System.Collections.Generic.List<string>();
-        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Exception) errors.Add(message); };
-        Application.logMessageReceived += onLog;
-        try
+        CollectionAssert.IsEmpty(Play.Errors(() =>
         {
             Device.controls.Add("DPadLeft");
             Host.Frames(2);
             Host.Point(20, 20);
             Device.controls.Remove("DPadLeft");
             Host.Frames(1);
-        }
-        finally { Application.logMessageReceived -= onLog; }
-        CollectionAssert.IsEmpty(errors);
+        }));
         Assert.IsTrue(player.awareness.inRange[1].selectedState);
     }
 

@@ -26,6 +26,16 @@ public static class Play
         Host.Frames(10);
     }
 
+    // the errors and exceptions logged while `play` runs
+    public static System.Collections.Generic.List<string> Errors(Action play)
+    {
+        var errors = new System.Collections.Generic.List<string>();
+        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
+        Application.logMessageReceived += onLog;
+        try { play(); } finally { Application.logMessageReceived -= onLog; }
+        return errors;
+    }
+
     // title screen: New shop, first slot, the difficulty `right` steps right of normal (negative: left), start
     public static void NewShop(int right = 0)
     {

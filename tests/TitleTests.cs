@@ -57,11 +57,7 @@ public class TitleTests
     [Test]
     public void NewShop_Starts_WithBaseSetup()
     {
-        var errors = new List<string>();
-        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
-        Application.logMessageReceived += onLog;
-        try { Play.NewShop(); } finally { Application.logMessageReceived -= onLog; }
-        CollectionAssert.IsEmpty(errors);
+        CollectionAssert.IsEmpty(Play.Errors(() => Play.NewShop()));
         string screen = Host.Screen();
         StringAssert.Contains("money/label: 500", screen);
         StringAssert.Contains("Day 1, Spring", screen);
