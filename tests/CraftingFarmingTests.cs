@@ -23,7 +23,7 @@ public class CraftingFarmingTests
     static int Count(string id) => GameManager.Shop.inventory.TryGetValue(id, out var items) ? items.Count : 0;
 
     [Test]
-    public void Job17_Crafts_A_Hammer_At_The_Forge_And_Hammers_It_On_The_Anvil()
+    public void Crafts_A_Hammer_At_The_Forge_And_Hammers_It_On_The_Anvil()
     {
         NewShopWith<CraftingStation>(3, 1);
         Host.Pad("Action1");
@@ -49,7 +49,7 @@ public class CraftingFarmingTests
     }
 
     [Test]
-    public void Job18_Plants_Waters_And_Harvests_Grain()
+    public void Plants_Waters_And_Harvests_Grain()
     {
         Engine.developmentBuild = true; // F6: next day
         try
@@ -81,7 +81,7 @@ public class CraftingFarmingTests
     }
 
     [Test]
-    public void Job19_Trashes_An_Iron()
+    public void Trashes_An_Iron()
     {
         NewShopWith<TrashBin>(6, 1);
         Host.Pad("Action1");

@@ -35,7 +35,7 @@ public class FurnitureTests
     static void Walk(string stick, int frames) { Host.Pad(stick, frames); Host.Frames(5); }
 
     [Test]
-    public void Job9_Walk_Aware_Highlight_SelectionLabel()
+    public void Walk_Aware_Highlight_SelectionLabel()
     {
         Play.NewShop();
         Vector3 start = player.transform.position;
@@ -51,7 +51,7 @@ public class FurnitureTests
 
     // D-pad left held, the pointer moved over nothing (mouse mode: no closest), then let go: the last in range, no exception
     [Test]
-    public void Job9_DPad_Left_Let_Go_In_Mouse_Mode_Selects_The_Last()
+    public void DPad_Left_Let_Go_In_Mouse_Mode_Selects_The_Last()
     {
         Play.NewShop();
         Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.8f));
@@ -70,7 +70,7 @@ public class FurnitureTests
     }
 
     [Test]
-    public void Job11_Buy_By_Category_Place_Rotate_Clone_Move_Sell()
+    public void Buy_By_Category_Place_Rotate_Clone_Move_Sell()
     {
         Play.NewShop();
         ShopObject table = Buy(1);
@@ -105,7 +105,7 @@ public class FurnitureTests
 
     // keyboard and mouse: the carried piece goes where the pointer points on the floor (pixels from the lower left of 1920x1080)
     [Test]
-    public void Job11_27_Mouse_Places_Where_Pointed_Wheel_Zooms()
+    public void Mouse_Places_Where_Pointed_Wheel_Zooms()
     {
         Play.NewShop();
         float height = player.playModeTransposer.m_HeightOffset;
@@ -129,7 +129,7 @@ public class FurnitureTests
 
     // a pad press while the piece carried with keys sits on the player gave the player a NaN push: the next piece never placed
     [Test]
-    public void Job11_Pad_Cancel_Then_Buy_Again()
+    public void Pad_Cancel_Then_Buy_Again()
     {
         Play.NewShop();
         Buy(1);
@@ -140,7 +140,7 @@ public class FurnitureTests
     }
 
     [Test]
-    public void Job13_Stock_Display_Pin_Remove_Restock_Upgrade()
+    public void Stock_Display_Pin_Remove_Restock_Upgrade()
     {
         Play.NewShop();
         Display table = (Display)Buy(1);
@@ -175,7 +175,7 @@ public class FurnitureTests
     }
 
     [Test]
-    public void Job12_Unlock_Menu_Sets_And_Furniture()
+    public void Unlock_Menu_Sets_And_Furniture()
     {
         Play.NewShop();
         shop.shoplevel = GameManager.Game.ShopLevels[2]; // level 2 makes its furniture unlockable
@@ -195,7 +195,7 @@ public class FurnitureTests
     }
 
     [Test]
-    public void Job14_Storage_Capacity_StockHUD_Overburdened()
+    public void Storage_Capacity_StockHUD_Overburdened()
     {
         Play.NewShop();
         StringAssert.Contains("capacityLabel: Stock: 12/30", Host.Screen(), "from the start");
@@ -216,7 +216,7 @@ public class FurnitureTests
     }
 
     [Test]
-    public void Job23_Options_Radial_And_Overview()
+    public void Options_Radial_And_Overview()
     {
         Play.NewShop();
         Host.Key("Tab");

@@ -37,7 +37,7 @@ public class ShopDayTests
     }
 
     [Test]
-    public void Job15_The_Counter_Sells_Into_The_Stock_While_Closed_And_The_Smith_Brings_An_Order_While_Open()
+    public void The_Counter_Sells_Into_The_Stock_While_Closed_And_The_Smith_Brings_An_Order_While_Open()
     {
         Play.NewShop();
         Counter counter = Play.Place<Counter>("counter", new Vector3(5.5f, 0, 2.5f));
@@ -72,7 +72,7 @@ public class ShopDayTests
     }
 
     [Test]
-    public void Job16_Open_The_Shop_Customers_Pay_And_The_Day_Ends()
+    public void Open_The_Shop_Customers_Pay_And_The_Day_Ends()
     {
         NewShopWithStock();
         GameManager.Game.basetimeperday = 25;
