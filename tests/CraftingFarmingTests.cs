@@ -2,7 +2,7 @@ using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
-// Jobs 17 (craft), 18 (farm), 19 (trash) of DESIGN.md and the rules they rest on
+// Crafting, farming and trashing, and the rules they rest on
 [PlayFixture]
 public class CraftingFarmingTests
 {

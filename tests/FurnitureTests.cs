@@ -4,7 +4,7 @@ using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.UI;
 
-// Jobs 9, 11, 12, 13, 14, 23 played in a new shop (room x 3..7, z 0..3; the player at (5.5, 0, 2); stick down = toward the entrance)
+// Walking, buying, unlocking, stocking and storing furniture and the options radial, played in a new shop (room x 3..7, z 0..3; the player at (5.5, 0, 2); stick down = toward the entrance)
 [PlayFixture]
 public class FurnitureTests
 {
@@ -251,7 +251,7 @@ public class FurnitureTests
         Assert.IsNotNull(GameManager.GameUI.OpenInventory());
     }
 
-    // rules the jobs rest on
+    // rules the tests above rest on
 
     [Test]
     public void Menu_Lists_Walk_Row_To_Row()

@@ -3,7 +3,7 @@ using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// Jobs 20, 21, 22, 26, 27, 28: objectives, events, scenarios, the HUD, input prompts, the development build
+// Objectives, events, scenarios, the HUD, input prompts, the development build
 [PlayFixture]
 public class ProgressionTests
 {
@@ -35,7 +35,7 @@ public class ProgressionTests
         return price;
     }
 
-    // job 20: a day ends with enough gold: "Savings" completes, gives its items and starts the next one; the HUD follows
+    // a day ends with enough gold: "Savings" completes, gives its items and starts the next one; the HUD follows
     [Test]
     public void Finished_Objective_Rewards_And_Starts_The_Next()
     {
@@ -52,7 +52,7 @@ public class ProgressionTests
         Assert.AreEqual(iron + 2, GameManager.Shop.inventory.Values.Sum(l => l.Count(i => i.id == "iron")));
     }
 
-    // job 21: after 25 days spring ends and summer starts on the events HUD, raising resource prices
+    // after 25 days spring ends and summer starts on the events HUD, raising resource prices
     [Test]
     public void Season_Change_Shows_And_Changes_A_Price()
     {
@@ -67,7 +67,7 @@ public class ProgressionTests
         Assert.Greater(wood.sellprice, PriceWithout(wood, summer));
     }
 
-    // job 22: the scenario setting "marketplace" starts its level objectives and summer at day 27; its item tags count each item once
+    // the scenario setting "marketplace" starts its level objectives and summer at day 27; its item tags count each item once
     [Test]
     public void Marketplace_Scenario_Starts_Its_Objectives_And_Event()
     {
@@ -88,7 +88,7 @@ public class ProgressionTests
         for (int level = 1; level <= 5; level++) CollectionAssert.AreEqual(new[] { 5, 7 }, GameManager.Game.ShopLevels[level].amountmodifier, "level " + level);
     }
 
-    // job 26: a week ends: the rent is paid, shown as a transaction, a notification, the money and the date
+    // a week ends: the rent is paid, shown as a transaction, a notification, the money and the date
     [Test]
     public void Weekly_Rent_Shows_On_The_HUD()
     {
@@ -105,7 +105,7 @@ public class ProgressionTests
         StringAssert.Contains("money/label: " + GameManager.Shop.money, Host.Screen());
     }
 
-    // job 27: the menu prompts show controller buttons after a controller was used, plain labels after the keyboard
+    // the menu prompts show controller buttons after a controller was used, plain labels after the keyboard
     [Test]
     public void Prompts_Follow_The_Last_Device()
     {
@@ -120,7 +120,7 @@ public class ProgressionTests
         StringAssert.Contains("prompts/accept/label: Proceed", Host.Screen());
     }
 
-    // job 27: on AZERTY Q is left and A the left bumper (Q on QWERTY): in the buy menu Q keeps the tab, A goes a tab left
+    // on AZERTY Q is left and A the left bumper (Q on QWERTY): in the buy menu Q keeps the tab, A goes a tab left
     [Test]
     public void Azerty_Q_Is_Left_And_A_The_Left_Bumper()
     {
@@ -139,7 +139,7 @@ public class ProgressionTests
         StringAssert.Contains("MenuOptionEntry(Clone)/label: Trash Bin", Host.Screen());
     }
 
-    // job 28: in a development build F6 ends the day, P a whole season
+    // in a development build F6 ends the day, P a whole season
     [Test]
     public void Development_Build_Debug_Keys_Advance_Days()
     {
@@ -150,7 +150,7 @@ public class ProgressionTests
         StringAssert.Contains("date/label: Day 27, Summer", Host.Screen());
     }
 
-    // job 28: the debug radial (Tab, [DEBUG] Options) starts the fire event; its buy menu shows the wood price it raised
+    // the debug radial (Tab, [DEBUG] Options) starts the fire event; its buy menu shows the wood price it raised
     [Test]
     public void Debug_Radial_Starts_An_Event_Seen_In_The_Prices()
     {

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using NUnit.Framework;
 using UnityEngine;
 
-// Jobs 3-7, 24 and 25 of DESIGN.md: continue, load shop, settings, credits, Discord and exit on the title screen, the pause menu, save and load
+// Continue, load shop, settings, credits, Discord and exit on the title screen, the pause menu, save and load
 [PlayFixture]
 public class SaveAndMenuTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
-// Job 10 of DESIGN.md: the shop builder, driven as a player drives it (Tab opens the radial, the pad moves the selector and buys, the mouse places walls).
+// The shop builder, driven as a player drives it (Tab opens the radial, the pad moves the selector and buys, the mouse places walls).
 [PlayFixture]
 public class ShopBuilderTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
-// Jobs 15 (the counter: goods straight into the stock while closed, an order the smith delivers while open) and 16 (open the shop: customers, day end)
+// The counter (goods straight into the stock while closed, an order the smith delivers while open) and opening the shop (customers, day end)
 [PlayFixture]
 public class ShopDayTests
 {

@@ -5,13 +5,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
-// Jobs 1, 2 and 8 of DESIGN.md (title screen, new shop, a new shop starts) and the loading, translation and scenario rules under them.
+// The title screen, a new shop and how a new shop starts, and the loading, translation and scenario rules under them.
 [PlayFixture]
 public class TitleTests
 {
     static string Selected() => EventSystem.current.currentSelectedGameObject?.name;
 
-    // job 1: the intro ends on its own and selects the first entry; the entries, version and navigation
+    // the intro ends on its own and selects the first entry; the entries, version and navigation
     [Test]
     public void TitleScreen_ShowsEntriesAndVersion_IntroEndsOnFirstEntry()
     {
@@ -27,7 +27,7 @@ public class TitleTests
         Assert.AreEqual("newShop", Selected());
     }
 
-    // job 2: a saved slot asks before a new shop overwrites it; the new shop starts with the chosen difficulty
+    // a saved slot asks before a new shop overwrites it; the new shop starts with the chosen difficulty
     [Test]
     public void NewShop_OnOccupiedSlot_AsksThenStarts()
     {
@@ -53,7 +53,7 @@ public class TitleTests
         Assert.AreEqual("Game", SceneManager.GetActiveScene().name);
     }
 
-    // job 8: money, date, payment objective, level bars, the spring event and the starting items of the base setup
+    // money, date, payment objective, level bars, the spring event and the starting items of the base setup
     [Test]
     public void NewShop_Starts_WithBaseSetup()
     {
