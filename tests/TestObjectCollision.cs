@@ -147,8 +147,8 @@ public class TestObjectCollision
         GameManager.Player.PlaceObject(go);
 
         yield return new WaitForSeconds(0.1f);
-        var anvil = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/SpreadsheetObjects/Furniture/Furniture/Kit0_Table"));
-        anvil.transform.position = player.objectToPlace.transform.position;
+        var table = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/SpreadsheetObjects/Furniture/Furniture/Kit0_Table"));
+        table.transform.position = player.objectToPlace.transform.position;
 
         yield return new WaitForSeconds(0.1f);
 
