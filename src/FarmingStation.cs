@@ -76,8 +76,8 @@ public class FarmingStation : ShopObject
             {
                 if (f.farming != null && f.farming.CanHarvest())
                 {
-                    string progressany = f.farming.state != Farming.State.Withered ? Translator.Translate("harvesting") : Translator.Translate("removing");
-                    GameManager.GameUI.CraftingProgress(transform).Begin(1.5f, progressany, () =>
+                    string progresslabel = f.farming.state != Farming.State.Withered ? Translator.Translate("harvesting") : Translator.Translate("removing");
+                    GameManager.GameUI.CraftingProgress(transform).Begin(1.5f, progresslabel, () =>
                     {
                         foreach (FarmingSlot fs in farmingslots)
                         {
