@@ -113,7 +113,7 @@ public class FarmingStation : ShopObject
         }
         else if (CanPlant())
         {
-            RadialMenu menu = (RadialMenu)GameManager.GameUI.CreateRadial(transform);
+            RadialMenu menu = GameManager.GameUI.CreateRadial(transform);
             menu.label.text = Translator.Translate("farming");
             menu.experienceGO.SetActive(true);
             SingleSlotUI(menu);
