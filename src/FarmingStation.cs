@@ -284,7 +284,6 @@ public class FarmingStation : ShopObject
         {
             string id = Translator.Translate(farmingslots[0].farming.id.Replace("Seeds", string.Empty));
             int totaltime = farmingslots[0].farming.endstatedays + farmingslots[0].farming.midstatedays;
-            int days = farmingslots[0].farming.endstatedays + farmingslots[0].farming.midstatedays; 
             switch (farmingslots[0].farming.state)
             {
                 case Farming.State.Seed:
