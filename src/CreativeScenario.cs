@@ -9,8 +9,8 @@ public class CreativeScenario : Scenario
 
     public override void PostLoad()
     {
-        foreach (var bloke in GameManager.Game.furniture)
-            bloke.buyprice = 0;
+        foreach (var furniture in GameManager.Game.furniture)
+            furniture.buyprice = 0;
 
         foreach (var category in GameManager.Game.Furniture.Keys)
         {

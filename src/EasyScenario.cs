@@ -15,19 +15,19 @@ public class EasyScenario : Scenario
 
         GameManager.Game.PERCENTAGE_BONUS_PER_QUALITY = 0.2f;
 
-        foreach (var bloke in GameManager.Game.items)
+        foreach (var item in GameManager.Game.items)
         {
-            bloke.buyprice = (int)(bloke.buyprice * 0.8f);
-            bloke.orderprice = (int)(bloke.orderprice * 0.8f);
+            item.buyprice = (int)(item.buyprice * 0.8f);
+            item.orderprice = (int)(item.orderprice * 0.8f);
 
-            if (bloke.craftingtime != 0)
-                bloke.craftingtime = bloke.craftingtime * 0.8f;
+            if (item.craftingtime != 0)
+                item.craftingtime = item.craftingtime * 0.8f;
         }
 
-        foreach (var bloke in GameManager.Game.furniture)
+        foreach (var furniture in GameManager.Game.furniture)
         {
-            if (bloke.capacity != 0)
-                bloke.capacity = (int)((float)bloke.capacity * 1.25);
+            if (furniture.capacity != 0)
+                furniture.capacity = (int)((float)furniture.capacity * 1.25);
         }
 
         GameManager.Game.basetimeperday = (int)(GameManager.Game.basetimeperday * 1.25f);

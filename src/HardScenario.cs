@@ -17,24 +17,24 @@ public class HardScenario : Scenario
 
         GameManager.Game.PERCENTAGE_BONUS_PER_QUALITY = 5f;
 
-        foreach (var bloke in GameManager.Game.items)
+        foreach (var item in GameManager.Game.items)
         {
-            bloke.buyprice = (int)(bloke.buyprice * 1.1f);
-            bloke.orderprice = (int)(bloke.orderprice * 1.3f);
-            if (bloke.craftingtime != 0)
+            item.buyprice = (int)(item.buyprice * 1.1f);
+            item.orderprice = (int)(item.orderprice * 1.3f);
+            if (item.craftingtime != 0)
             {
-                bloke.craftingtime = bloke.craftingtime * 2f;
-                bloke.firstlevelamount = (int)(bloke.firstlevelamount * 2f);
+                item.craftingtime = item.craftingtime * 2f;
+                item.firstlevelamount = (int)(item.firstlevelamount * 2f);
             }
         }
 
-        foreach (var bloke in GameManager.Game.furniture)
+        foreach (var furniture in GameManager.Game.furniture)
         {
-            bloke.sellprice = (int)(bloke.buyprice * 0.8f);
-            bloke.buyprice = (int)(bloke.buyprice * 1.2f);
+            furniture.sellprice = (int)(furniture.buyprice * 0.8f);
+            furniture.buyprice = (int)(furniture.buyprice * 1.2f);
 
-            if (bloke.capacity != 0)
-                bloke.capacity = (int)((float)bloke.capacity * 0.75);
+            if (furniture.capacity != 0)
+                furniture.capacity = (int)((float)furniture.capacity * 0.75);
         }
 
         GameManager.Game.basetimeperday = (int)(GameManager.Game.basetimeperday * .75f);

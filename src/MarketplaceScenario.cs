@@ -74,14 +74,14 @@ public class MarketplaceScenario : Scenario
         GameManager.Game.day += 25;
         GameManager.Game.StartNextDay();
 
-        foreach (var bloke in GameManager.Game.activeevents)
+        foreach (var e in GameManager.Game.activeevents)
         {
-            if (bloke.id == "spring") bloke.Done();
+            if (e.id == "spring") e.Done();
         }
 
-        foreach (var bloke in GameManager.Game.events)
+        foreach (var e in GameManager.Game.events)
         {
-            if (bloke.id == "summer") bloke.Start(false);
+            if (e.id == "summer") e.Start(false);
         }
     }
 }
