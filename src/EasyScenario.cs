@@ -27,7 +27,7 @@ public class EasyScenario : Scenario
         foreach (var furniture in GameManager.Game.furniture)
         {
             if (furniture.capacity != 0)
-                furniture.capacity = (int)((float)furniture.capacity * 1.25);
+                furniture.capacity = (int)(furniture.capacity * 1.25);
         }
 
         GameManager.Game.basetimeperday = (int)(GameManager.Game.basetimeperday * 1.25f);

@@ -34,7 +34,7 @@ public class HardScenario : Scenario
             furniture.buyprice = (int)(furniture.buyprice * 1.2f);
 
             if (furniture.capacity != 0)
-                furniture.capacity = (int)((float)furniture.capacity * 0.75);
+                furniture.capacity = (int)(furniture.capacity * 0.75);
         }
 
         GameManager.Game.basetimeperday = (int)(GameManager.Game.basetimeperday * .75f);
