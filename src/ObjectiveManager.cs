@@ -17,35 +17,35 @@ public class ObjectiveManager : LoadManagerRuntime, ILoadManager
         tables = new string[] { "Objectives" };
         propertyname = "objectives";
         string file = LoadFile(tables[0]);
-        List<JSONObjective> i = JsonConvert.DeserializeObject<List<JSONObjective>>(file);
-        foreach (JSONObjective ui in i)
+        List<JSONObjective> jsonobjectives = JsonConvert.DeserializeObject<List<JSONObjective>>(file);
+        foreach (JSONObjective json in jsonobjectives)
         {
-            if (ui.disable == "x")
+            if (json.disable == "x")
             {
                 continue;
             }
-            if (ui.scenario == "x" && (scenario == null || !scenario.objectives_enabled.Contains(ui.id)))
+            if (json.scenario == "x" && (scenario == null || !scenario.objectives_enabled.Contains(json.id)))
             {
                 continue; //Skip object creation if we're that is only used by the scenario, and we don't have the corresponding scenario
             }
-            if (scenario != null && scenario.objectives_disabled.Contains(ui.id))
+            if (scenario != null && scenario.objectives_disabled.Contains(json.id))
             {
                 continue;
             }
-            if (objectives.ContainsKey(ui.id))
+            if (objectives.ContainsKey(json.id))
             {
-                Debug.LogError("<color=red>DUPLICATE KEY FOUND:</color> " + ui.id);
+                Debug.LogError("<color=red>DUPLICATE KEY FOUND:</color> " + json.id);
                 continue;
             }
             try
             {
-                IObjective obj = System.Activator.CreateInstance(System.Type.GetType(ui.script)) as IObjective;
-                obj.Init(ui);
-                objectives[ui.id] = obj;
+                IObjective obj = System.Activator.CreateInstance(System.Type.GetType(json.script)) as IObjective;
+                obj.Init(json);
+                objectives[json.id] = obj;
             }
             catch (System.Exception e)
             {
-                Debug.LogError("Could not load objective <b>" + ui.id + "</b>");
+                Debug.LogError("Could not load objective <b>" + json.id + "</b>");
                 Debug.LogError(e);
             }
         }
