@@ -20,18 +20,18 @@ public class CountResetObjective : Objective
     {
         if (e != string.Empty)
         {
-            bool success = true;
+            bool first = true;
             for (int i = 0; i < updateevent.Count; i++)
             {
                 if (updateevent[i] == e)
                 {
-                    if (success)
+                    if (first)
                         progress = 0;
                     else
                         progress++;
                     break;
                 }
-                success = false;
+                first = false;
             }
             if (progress >= amount)
                 Done();
