@@ -114,12 +114,12 @@ public class GameEvent : IEvent
 		if (day - leadup <= 0)
 		{
 			startseasonint = seasonint - 1;
-			startday = (25 * startseasonint) + 25 - (leadup - day);
+			startday = (Game.DAYSPERSEASON * startseasonint) + Game.DAYSPERSEASON - (leadup - day);
 		}
 		else
 		{
 			startseasonint = seasonint;
-			startday = (25 * startseasonint) + day - leadup;
+			startday = (Game.DAYSPERSEASON * startseasonint) + day - leadup;
 		}
 	}
 	
