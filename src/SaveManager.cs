@@ -98,9 +98,9 @@ public class SaveHolder
 
     private void SaveShopObjects()
     {
-        foreach (var bloke in GameManager.Shop.shopobjects)
+        foreach (var shopObject in GameManager.Shop.shopobjects)
         {
-            shopobjects.Add(new SaveShopObject(bloke));
+            shopobjects.Add(new SaveShopObject(shopObject));
         }
     }
 
@@ -121,34 +121,34 @@ public class SaveHolder
         {
             delivery = new List<string>();
 
-            foreach (var bloke in Counter.items)
-                delivery.Add(bloke.id);
+            foreach (var item in Counter.items)
+                delivery.Add(item.id);
         }
 
 
-        foreach (var bloke in GameManager.Shop.furniture)
+        foreach (var category in GameManager.Shop.furniture)
         {
-            if (furniture.ContainsKey(bloke.Key) == false) furniture[bloke.Key] = new Dictionary<string, List<string>>();
+            if (furniture.ContainsKey(category.Key) == false) furniture[category.Key] = new Dictionary<string, List<string>>();
 
-            foreach (var category in bloke.Value)
+            foreach (var pieces in category.Value)
             {
-                if (furniture[bloke.Key].ContainsKey(category.Key) == false) furniture[bloke.Key][category.Key] = new List<string>();
-                foreach (var piece in category.Value) furniture[bloke.Key][category.Key].Add(category.Key);
+                if (furniture[category.Key].ContainsKey(pieces.Key) == false) furniture[category.Key][pieces.Key] = new List<string>();
+                foreach (var piece in pieces.Value) furniture[category.Key][pieces.Key].Add(pieces.Key);
             }
         }
 
-        foreach (var bloke in GameManager.Game.furniture)
+        foreach (var furn in GameManager.Game.furniture)
         {
-            if (unlocked.ContainsKey(bloke.category) == false) unlocked[bloke.category] = new List<string>();
-            if (bloke.unlocked == true) unlocked[bloke.category].Add(bloke.id);
+            if (unlocked.ContainsKey(furn.category) == false) unlocked[furn.category] = new List<string>();
+            if (furn.unlocked == true) unlocked[furn.category].Add(furn.id);
         }
 
-        foreach (var bloke in GameManager.Shop.inventory)
+        foreach (var category in GameManager.Shop.inventory)
         {
-            if (inventory.ContainsKey(bloke.Key) == false) inventory[bloke.Key] = new List<SaveItem>();
+            if (inventory.ContainsKey(category.Key) == false) inventory[category.Key] = new List<SaveItem>();
 
-            foreach (var item in bloke.Value)
-                inventory[bloke.Key].Add(new SaveItem(item));
+            foreach (var item in category.Value)
+                inventory[category.Key].Add(new SaveItem(item));
         }
 
         obtainedItems = GameManager.Game.ObtainedItems;
@@ -177,10 +177,10 @@ public class SaveHolder
         if (GameManager.Coins != null)
         {
             if (GameManager.Coins.transform.childCount != 0)
-            foreach (var bloke in GameManager.Coins.GetComponentsInChildren<CoinPouch>())
+            foreach (var pouch in GameManager.Coins.GetComponentsInChildren<CoinPouch>())
             {
-                if (bloke.isActive == true)
-                    pouches.Add(new CoinPouchSerialized(bloke));
+                if (pouch.isActive == true)
+                    pouches.Add(new CoinPouchSerialized(pouch));
             }
         }
     }
@@ -193,8 +193,8 @@ public class SaveHolder
 
     private void SaveItems()
     {
-        foreach (var bloke in GameManager.Game.items)
-            itemexp[bloke.id] = bloke.experience;
+        foreach (var item in GameManager.Game.items)
+            itemexp[item.id] = item.experience;
     }
 
     private void SaveEvents()
@@ -242,22 +242,22 @@ public class SaveHolder
     {
         if (shopobjects == null) return;
 
-        foreach (var bloke in shopobjects)
+        foreach (var saved in shopobjects)
         {
             Furniture furn = null;
             try
             {
-                furn = GameManager.Game.Furniture[bloke.category][bloke.id];
+                furn = GameManager.Game.Furniture[saved.category][saved.id];
             }
             catch (Exception ex)
             {
-                Debug.LogError($"Could not load: {bloke.id}.\n{ex.Message}");
+                Debug.LogError($"Could not load: {saved.id}.\n{ex.Message}");
                 continue;
             }
-            GameObject go = UnityEngine.Object.Instantiate(furn.prefab, bloke.position.AsVector3(), bloke.rotation.AsQuaternion());
+            GameObject go = UnityEngine.Object.Instantiate(furn.prefab, saved.position.AsVector3(), saved.rotation.AsQuaternion());
             
             ShopObject shopObject = go.GetComponent<ShopObject>();
-            shopObject.paidFor = bloke.paidfor;
+            shopObject.paidFor = saved.paidfor;
 
             shopObject.furniture = furn.DeepCopy();
 
@@ -275,30 +275,30 @@ public class SaveHolder
             Display display = go.GetComponent<Display>();
             if (display != null)
             {
-                if (bloke.items != null && bloke.items.Count > 0)
+                if (saved.items != null && saved.items.Count > 0)
                 {
-                    for (int i = 0; i < bloke.items.Count; i++)
+                    for (int i = 0; i < saved.items.Count; i++)
                     {
-                        if (bloke.items[i] == null) continue;
+                        if (saved.items[i] == null) continue;
 
-                        var item = GameManager.Game.Items[bloke.items[i].id].DeepCopy((Quality)bloke.items[i].quality);
+                        var item = GameManager.Game.Items[saved.items[i].id].DeepCopy((Quality)saved.items[i].quality);
                         GameManager.Shop.AddItem(item);
                         display.AddItem(i, item, false).Invoke();
                     }
                 }
-                GameManager.Shop.ModAppeal(display.furniture.GetAppealDifference(bloke.level, 1));
+                GameManager.Shop.ModAppeal(display.furniture.GetAppealDifference(saved.level, 1));
 
-                display.furniture.level = Mathf.Clamp(bloke.level, 1, 999);
+                display.furniture.level = Mathf.Clamp(saved.level, 1, 999);
 
-                if (bloke.pinned != null)
+                if (saved.pinned != null)
                 {
-                    display.pinned = new Item[bloke.pinned.Length];
+                    display.pinned = new Item[saved.pinned.Length];
 
-                    for (int i = 0; i < bloke.pinned.Length; i++)
+                    for (int i = 0; i < saved.pinned.Length; i++)
                     {
-                        if (bloke.pinned[i] != null)
+                        if (saved.pinned[i] != null)
                         {
-                            var item = GameManager.Game.Items[bloke.pinned[i].id].DeepCopy((Quality)bloke.pinned[i].quality);
+                            var item = GameManager.Game.Items[saved.pinned[i].id].DeepCopy((Quality)saved.pinned[i].quality);
                             display.pinned[i] = item;
                         }
                     }
@@ -308,9 +308,9 @@ public class SaveHolder
             FarmingStation farm = go.GetComponent<FarmingStation>();
             if (farm != null)
             {
-                farm.SetWaterLevel(bloke.waterlevel);
-                for (int i = 0; i < bloke.farming.Count; i++)
-                   farm.farmingslots[i].farming = new Farming(bloke.farming[i], farm.farmingslots[i].transform); 
+                farm.SetWaterLevel(saved.waterlevel);
+                for (int i = 0; i < saved.farming.Count; i++)
+                   farm.farmingslots[i].farming = new Farming(saved.farming[i], farm.farmingslots[i].transform); 
             }
         }
 
@@ -322,19 +322,19 @@ public class SaveHolder
         GameManager.Shop.ModMoney(money, false);
 
         if (furniture != null)
-            foreach (var bloke in furniture)
+            foreach (var category in furniture)
             {
-                foreach (var category in bloke.Value)
-                foreach (var piece in category.Value)
+                foreach (var pieces in category.Value)
+                foreach (var piece in pieces.Value)
                 {
-                    GameManager.Shop.AddFurniture(GameManager.Game.Furniture[bloke.Key][category.Key].DeepCopy());
+                    GameManager.Shop.AddFurniture(GameManager.Game.Furniture[category.Key][pieces.Key].DeepCopy());
                 }
             }
 
         if (inventory != null)
-            foreach (var bloke in inventory)
+            foreach (var category in inventory)
             {
-                foreach (var item in bloke.Value)
+                foreach (var item in category.Value)
                 {
                     GameManager.Shop.AddItem(GameManager.Game.Items[item.id].DeepCopy((Quality)item.quality));
                 }
@@ -349,12 +349,12 @@ public class SaveHolder
             GameManager.Shop.maxlevel = (int)maxlevel;
 
         if (unlocked != null)
-            foreach (var bloke in unlocked)
+            foreach (var category in unlocked)
             {
-                foreach (var item in bloke.Value)
+                foreach (var id in category.Value)
                 {
-                    if (item != "grass")
-                        GameManager.Game.Furniture[bloke.Key][item].Unlock();
+                    if (id != "grass")
+                        GameManager.Game.Furniture[category.Key][id].Unlock();
                 }
             }
 
@@ -364,8 +364,8 @@ public class SaveHolder
         if (GameManager.Shop.counter != null)
         {
             if (delivery != null)
-                foreach (var bloke in delivery)
-                    Counter.items.Add(new Item(bloke));
+                foreach (var id in delivery)
+                    Counter.items.Add(new Item(id));
         }
 
         if (historicaldata != null) GameManager.Shop.historicaldata = historicaldata;
@@ -375,12 +375,12 @@ public class SaveHolder
     {
         ObjectiveManager.loadingfromsave = true;
         if (completedobjectives != null)
-            foreach (var bloke in completedobjectives)
+            foreach (var id in completedobjectives)
             {
                 foreach (var objective in GameManager.Game.objectives)
                 {
                     Objective obj = (Objective)objective.Value;
-                    if (bloke == obj.id)
+                    if (id == obj.id)
                     {
                         obj.Done();
                         break;
@@ -388,14 +388,14 @@ public class SaveHolder
                 }
             }
 
-        foreach (var bloke in activeobjectives)
+        foreach (var active in activeobjectives)
         {
-            Objective objective = (Objective)bloke;
+            Objective objective = (Objective)active;
             objective.InitFromLoad();
-            GameManager.Game.objectives[objective.id] = bloke;
-            GameManager.Game.activeobjectives.Add(bloke);
+            GameManager.Game.objectives[objective.id] = active;
+            GameManager.Game.activeobjectives.Add(active);
             if (GameManager.Game.sortedobjectives.ContainsKey(objective.startevent) == false) GameManager.Game.sortedobjectives[objective.startevent] = new Dictionary<string, IObjective>();
-            GameManager.Game.sortedobjectives[objective.startevent][objective.id] = bloke;
+            GameManager.Game.sortedobjectives[objective.startevent][objective.id] = active;
 
             objective.CheckProgress(string.Empty, 1);
 
@@ -408,9 +408,9 @@ public class SaveHolder
     {
         if (pouches != null)
         {
-            foreach (var bloke in pouches)
+            foreach (var pouch in pouches)
             {
-                GameManager.Coins.Spawn(bloke.position.AsVector3(), bloke.amount);
+                GameManager.Coins.Spawn(pouch.position.AsVector3(), pouch.amount);
             }
         }
     }
@@ -424,23 +424,23 @@ public class SaveHolder
     public void LoadItems()
     {
         if (itemexp != null)
-            foreach (var bloke in itemexp)
+            foreach (var exp in itemexp)
             {
-                if (GameManager.Game.Items.ContainsKey(bloke.Key))
-                    GameManager.Game.Items[bloke.Key].experience = bloke.Value;
+                if (GameManager.Game.Items.ContainsKey(exp.Key))
+                    GameManager.Game.Items[exp.Key].experience = exp.Value;
             }
     }
 
     public void LoadEvents()
     {
         if (activeevents != null)
-        foreach (var bloke in activeevents)
+        foreach (var saved in activeevents)
         {
             for (int i = 0; i < GameManager.Game.events.Count; i++)
             {
-                if (bloke.id == GameManager.Game.events[i].id)
+                if (saved.id == GameManager.Game.events[i].id)
                 {
-                    GameManager.Game.events[i].Load(bloke);
+                    GameManager.Game.events[i].Load(saved);
                     GameManager.Game.activeevents.Add(GameManager.Game.events[i]);
                         
                     break;
@@ -604,9 +604,9 @@ public class SaveManager
             .Where(file => file.ToLower().EndsWith("shop"))
             .ToArray();
 
-        foreach (var bloke in fileEntries)
+        foreach (var path in fileEntries)
         {
-            string filenamefull = Path.GetFileNameWithoutExtension(bloke);
+            string filenamefull = Path.GetFileNameWithoutExtension(path);
             output.Add(filenamefull);
         }
 
