@@ -23,7 +23,7 @@ public class SaveItem
     {
         id = item.id;
         quality = (int)item.quality;
-        amount = (int)item.amount;
+        amount = item.amount;
         reserved = item.reserved == null ? false : true;
     }
 }
