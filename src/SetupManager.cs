@@ -104,14 +104,14 @@ public class SetupManager : LoadManagerRuntime, ILoadManager
         tables = new string[1] { "Setup" };
         propertyname = "setups";
         string file = LoadFile(tables[0]);
-        List<JSONSetup> i = JsonConvert.DeserializeObject<List<JSONSetup>>(file);
-        foreach (JSONSetup ui in i)
+        List<JSONSetup> jsonArray = JsonConvert.DeserializeObject<List<JSONSetup>>(file);
+        foreach (JSONSetup json in jsonArray)
         {
-            if (ui.id == "-" || ui.disable == "x")
+            if (json.id == "-" || json.disable == "x")
             {
                 continue;
             }
-            setups.Add(new Setup(ui));
+            setups.Add(new Setup(json));
         }
     }
 
