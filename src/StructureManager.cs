@@ -23,19 +23,19 @@ public class StructureManager : LoadManagerRuntime, ILoadManager
             string t = table.ToLower();
             furniture[t] = new List<Furniture>();
             string file = LoadFile(t);
-            List<JSONStructure> i = JsonConvert.DeserializeObject<List<JSONStructure>>(file);
-            foreach (JSONFurniture ui in i)
+            List<JSONStructure> jsonArray = JsonConvert.DeserializeObject<List<JSONStructure>>(file);
+            foreach (JSONFurniture json in jsonArray)
             {
-                if (ui.id == "-" || ui.disable == "x")
+                if (json.id == "-" || json.disable == "x")
                 {
                     continue;
                 }
-                if (furniture[t].Any(n => n.id == ui.id))
+                if (furniture[t].Any(n => n.id == json.id))
                 {
-                    Debug.LogError("<color=red>DUPLICATE KEY FOUND:</color> " + ui.id);
+                    Debug.LogError("<color=red>DUPLICATE KEY FOUND:</color> " + json.id);
                     continue;
                 }
-                furniture[t].Add(new Structure(ui, t));
+                furniture[t].Add(new Structure(json, t));
             }
         }
     }
