@@ -29,8 +29,7 @@ public class ItemManager : LoadManagerRuntime, ILoadManager
                     Debug.LogError("<color=red>DUPLICATE KEY FOUND:</color> " + json.id);
                     continue;
                 }
-                var s = new Item(json);
-                items[id].Add(s);
+                items[id].Add(new Item(json));
             }
         }
     }
