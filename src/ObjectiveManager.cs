@@ -17,8 +17,8 @@ public class ObjectiveManager : LoadManagerRuntime, ILoadManager
         tables = new string[] { "Objectives" };
         propertyname = "objectives";
         string file = LoadFile(tables[0]);
-        List<JSONObjective> jsonobjectives = JsonConvert.DeserializeObject<List<JSONObjective>>(file);
-        foreach (JSONObjective json in jsonobjectives)
+        List<JSONObjective> jsonArray = JsonConvert.DeserializeObject<List<JSONObjective>>(file);
+        foreach (JSONObjective json in jsonArray)
         {
             if (json.disable == "x")
             {
