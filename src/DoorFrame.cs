@@ -13,7 +13,7 @@ public class DoorFrame : MonoBehaviour
     private Coroutine fadeRoutine;
     private float fadeValue = 1;
 
-    private int layerMask;
+    private int npcLayer;
 
     #region Initialization
     private void Reset()
@@ -36,14 +36,14 @@ public class DoorFrame : MonoBehaviour
     private void Start()
     {
         originalMaterial = doorRenderer.sharedMaterial;
-        layerMask = LayerMask.NameToLayer("NPC");
+        npcLayer = LayerMask.NameToLayer("NPC");
     }
     #endregion
 
     #region Methods
     private void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.layer == layerMask)
+        if (other.gameObject.layer == npcLayer)
         {
             if (fadeRoutine != null) StopCoroutine(fadeRoutine);
             fadeRoutine = StartCoroutine(FadeDoor(true));
@@ -52,7 +52,7 @@ public class DoorFrame : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.gameObject.layer == layerMask)
+        if (other.gameObject.layer == npcLayer)
         {
             if (fadeRoutine != null) StopCoroutine(fadeRoutine);
             fadeRoutine = StartCoroutine(FadeDoor(false));
