@@ -168,7 +168,7 @@ public class Shop {
 		appeal += mod;
 
 		int applevel = appeallevel.level;
-		int maxlevel = this.maxlevel * APPEAL_LEVELS_PER_UPGRADE;
+		int maxappeallevel = maxlevel * APPEAL_LEVELS_PER_UPGRADE;
 
 		if(appeal < appeallevel.appeal) {
 			applevel = 1;
@@ -182,7 +182,7 @@ public class Shop {
 
 			if (GameManager.GameUI.upgradeShopReminder != null){
 				// If the appeal level is the max level possible with current level
-				if(applevel >= maxlevel && applevel != 25){
+				if(applevel >= maxappeallevel && applevel != 25){
 					GameManager.GameUI.upgradeShopReminder.gameObject.SetActive(true);
 				} else {
 					GameManager.GameUI.upgradeShopReminder.gameObject.SetActive(false);
@@ -190,7 +190,7 @@ public class Shop {
 			}
 			
 			// Make sure to only get levels that are available
-			applevel = Mathf.Clamp(applevel, 1, maxlevel);
+			applevel = Mathf.Clamp(applevel, 1, maxappeallevel);
 
 			if(applevel > appeallevel.level) {
 				GameManager.GameUI.notification.ShopAppeal(GameManager.Game.AppealLevels[applevel]);
@@ -199,7 +199,7 @@ public class Shop {
 		}
 
 		int thresholdCount = GameManager.Game.AppealLevels.Count;
-		thresholdCount = Mathf.Clamp(thresholdCount, 1, maxlevel);
+		thresholdCount = Mathf.Clamp(thresholdCount, 1, maxappeallevel);
 		int[] thresholds = new int[thresholdCount];
 
 		for (int i = 0; i < thresholdCount; i++) {
@@ -377,25 +377,25 @@ public class Shop {
 				GameManager.Game.StartNextDay();
 				App.self.UpdateRichPresence("Making money!", "Day: "+GameManager.Game.day.ToString());
 
-				int loc = GameManager.Game.basetimeperday;
+				int daylength = GameManager.Game.basetimeperday;
 
 				// Increase shop time based on appeal
-				loc += 3*(GameManager.Shop.appeallevel.level - 1);
+				daylength += 3*(GameManager.Shop.appeallevel.level - 1);
 
 				// framework mod day length increment or decrement
 				foreach(GameEvent e in GameManager.Game.activeevents) {
-					loc += e.GetDayLengthModifier();
+					daylength += e.GetDayLengthModifier();
 				}
 				foreach(GameEvent e in GameManager.Game.activeevents) {
-					loc = (int) (loc * e.GetDayLengthModifierPercentage());
+					daylength = (int) (daylength * e.GetDayLengthModifierPercentage());
 				}
 
-				if(loc == 0) {
-					loc = GameManager.Game.basetimeperday;
+				if(daylength == 0) {
+					daylength = GameManager.Game.basetimeperday;
 				}
 
-				GameManager.Game.timeperday = loc;
-				GameManager.Game.timeleft = loc;
+				GameManager.Game.timeperday = daylength;
+				GameManager.Game.timeleft = daylength;
 
 				GetStoreData();
 
