@@ -36,20 +36,20 @@ public class Counter : ShopObject
 
   public void GetQueuePath()
   {
-    Vector3 n = Vector3.zero;
+    Vector3 destination = Vector3.zero;
 
     foreach (AccessPoint ap in accessPoints)
     {
       if (ap != null)
       {
-        n = ap._transform.position; 
+        destination = ap._transform.position; 
       }
     }
 
-    if (n != Vector3.zero)
+    if (destination != Vector3.zero)
     {
       NavMeshPath p = new NavMeshPath();  
-      if (NavMesh.CalculatePath(GameManager.AgentManager.spawnpoint, n, NavMesh.AllAreas, p))
+      if (NavMesh.CalculatePath(GameManager.AgentManager.spawnpoint, destination, NavMesh.AllAreas, p))
       {
         status = p.status;
 
