@@ -145,15 +145,15 @@ public class Layout {
                 }
             }
         }
-        Swatch tempwall = new Swatch("kit0_floor1", string.Empty);
-        Position[] wallholes = new Position[3];
-        wallholes[0] = new Position((1) + widthoffset, 1);
-        wallholes[1] = new Position((3) + widthoffset, 5);
-        wallholes[2] = new Position((5) + widthoffset, 5);
+        Swatch wornfloor = new Swatch("kit0_floor1", string.Empty);
+        Position[] worntiles = new Position[3];
+        worntiles[0] = new Position((1) + widthoffset, 1);
+        worntiles[1] = new Position((3) + widthoffset, 5);
+        worntiles[2] = new Position((5) + widthoffset, 5);
         if (selectedwall.set == "kit0") {
             for (int i = 0; i < 3; i++) {
-                DestroyNode(wallholes[i]);
-                nodes[wallholes[i].x, wallholes[i].y] = new FloorNode(tempwall.id, wallholes[i].x, wallholes[i].y, tempwall.obj, true, true);
+                DestroyNode(worntiles[i]);
+                nodes[worntiles[i].x, worntiles[i].y] = new FloorNode(wornfloor.id, worntiles[i].x, worntiles[i].y, wornfloor.obj, true, true);
             }
         }
 
