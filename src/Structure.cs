@@ -11,8 +11,7 @@ public class Structure : Furniture
 
     public Structure(JSONFurniture s, string category) : base(s, category)
     {
-        JSONStructure jf = (JSONStructure)s;
-        _set = jf.set;
+        _set = s.set;
     }
 
     public override Furniture DeepCopy()
