@@ -494,7 +494,7 @@ public class Shop {
 	}
 
 	public Quality GetCraftableQuality(Item item) {
-		return (Quality) Mathf.Clamp(Mathf.FloorToInt(Mathf.Sqrt((float)(item.experience/item.firstlevelamount))), 0, (int)Enum.GetValues(typeof(Quality)).Cast<Quality>().Max());
+		return (Quality) Mathf.Clamp(Mathf.FloorToInt(Mathf.Sqrt(item.experience/item.firstlevelamount)), 0, (int)Enum.GetValues(typeof(Quality)).Cast<Quality>().Max());
 	}
 	public float NextQualityProgress(Item item) {
 		int current = (int)GetCraftableQuality(item);
@@ -581,9 +581,7 @@ public class Shop {
 			}
 		}
 
-		int val = netvalue + invvalue + furnvalue + nodevalue;
-
-		return val;
+		return netvalue + invvalue + furnvalue + nodevalue;
 	}
 
 	public void Translate() {
