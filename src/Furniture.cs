@@ -215,8 +215,7 @@ public class Furniture : Base
         var adiff = GetAppealDifference(level + 1, level);
         var bdiff = GetCostDifference(level + 1, level);
 
-        var s = (bdiff).ToString() + Shopkeeper.InlineGraphic.coin + "  +" + adiff.ToString() +  Shopkeeper.InlineGraphic.heart;
-        return s;
+        return bdiff.ToString() + Shopkeeper.InlineGraphic.coin + "  +" + adiff.ToString() +  Shopkeeper.InlineGraphic.heart;
     }
 
     public virtual Furniture DeepCopy() {
