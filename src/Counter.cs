@@ -136,8 +136,6 @@ public class Counter : ShopObject
 
     if (items.Count == 0 && GameManager.Player.canOrderItems)
     {
-      List<string> strings = new List<string>();
-
       List<Wishlist> tmpwishlist = new List<Wishlist>();
 
       foreach (Item i in GameManager.Game.items)
