@@ -86,7 +86,6 @@ public class Layout {
     void SetupNavmesh() {
         if (GameObject.Find("NavMeshHolder")) {
             navmeshsurface = GameObject.Find("NavMeshHolder").GetComponent<NavMeshSurface>();
-            Transform gridTransform = navmeshsurface.transform;
         }
 
     }
