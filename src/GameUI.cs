@@ -220,7 +220,7 @@ public class GameUI : MonoBehaviour
         }
         if (gameMenu == null)
         {
-            gameMenu = Instantiate(gameMenuPrefab, transform, false) as GUIGameMenu;
+            gameMenu = Instantiate(gameMenuPrefab, transform, false);
             Time.timeScale = 0;
             InsertUI(gameMenu);
         }
@@ -236,7 +236,7 @@ public class GameUI : MonoBehaviour
         {
             Close(menu);
         }
-        menu = Instantiate(menuPrefab, transform, false) as Menu;
+        menu = Instantiate(menuPrefab, transform, false);
         menu.title.text = title;
         menu.infoGroup.SetActive(showInfo);
         menu.canvas.overrideSorting = true;
@@ -601,7 +601,7 @@ public class GameUI : MonoBehaviour
 
     public RadialMenu CreateRadial(Transform followObject = null)
     {
-        RadialMenu radial = Instantiate(radialMenuPrefab, transform, false) as RadialMenu;
+        RadialMenu radial = Instantiate(radialMenuPrefab, transform, false);
         if (followObject)
         {
             radial.followObject.transformToFollow = followObject;
@@ -960,7 +960,7 @@ public class GameUI : MonoBehaviour
         {
             Close(anvilGame);
         }
-        anvilGame = Instantiate(anvilGamePrefab, transform, false) as AnvilGame;
+        anvilGame = Instantiate(anvilGamePrefab, transform, false);
         InsertUI(anvilGame);
         return anvilGame;
     }
@@ -971,7 +971,7 @@ public class GameUI : MonoBehaviour
         {
             Close(craftingProgress);
         }
-        craftingProgress = Instantiate(craftingProgressPrefab, transform, false) as CraftingProgress;
+        craftingProgress = Instantiate(craftingProgressPrefab, transform, false);
         InsertUI(craftingProgress, false);
         if (followObject)
         {
@@ -982,7 +982,7 @@ public class GameUI : MonoBehaviour
 
     public GUIConfirmation Confirmation(string description, bool stopTime = false)
     {
-        confirmation = Instantiate(confirmationPrefab, transform, false) as GUIConfirmation;
+        confirmation = Instantiate(confirmationPrefab, transform, false);
         confirmation.description.text = description;
         InsertUI(confirmation, false);
         App.Audio.ConfirmationWindow();
@@ -1019,7 +1019,7 @@ public class GameUI : MonoBehaviour
     {
         if (saving == null)
         {
-            saving = Instantiate(savingPrefab, transform, false) as GUIGameSaving;
+            saving = Instantiate(savingPrefab, transform, false);
 
         }
         saving.gameObject.SetActive(true);
