@@ -438,7 +438,7 @@ public class RadialMenu : GUIBase
 						animator.SetTrigger(luckyCraftLargeID);
 						break;
 				}
-				currentquality = (Shopkeeper.Quality)(currentquality + 1);
+				currentquality = currentquality + 1;
 
 				luckyCraft.color = ColorPalette.Quality[currentquality];
 				craftingCost.luckyResult.anim.SetTrigger("Pulse");
