@@ -81,7 +81,7 @@ public class RadialCraftingCost : MonoBehaviour
 
     void UpdateResult(string itemID)
     {
-        if ((int)GameManager.Shop.GetCraftableQuality(GameManager.Game.Items[itemID]) < 6)
+        if ((int)GameManager.Shop.GetCraftableQuality(GameManager.Game.Items[itemID]) < (int)Shopkeeper.Quality.Perfect)
         {
             normalResult.label.text = (100 - (4 - (int)GameManager.Shop.GetCraftableQuality(GameManager.Game.Items[itemID]) / 2f)).ToString() + "%";
             normalResult.label.color = ColorPalette.Quality[GameManager.Shop.GetCraftableQuality(GameManager.Game.Items[itemID])];
