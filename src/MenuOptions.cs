@@ -1105,12 +1105,12 @@ public class MenuOptions : MenuContent
         {
             if (entry.isActiveAndEnabled)
             {
-                string _quantityLabel = entry.quantityLabel.text.Replace(Shopkeeper.InlineGraphic.coin, string.Empty);
-                int _priceLabel = -1;
+                string priceText = entry.quantityLabel.text.Replace(Shopkeeper.InlineGraphic.coin, string.Empty);
+                int price = -1;
 
-                if (int.TryParse(_quantityLabel, out _priceLabel))
+                if (int.TryParse(priceText, out price))
                 {
-                    if (_priceLabel > GameManager.Shop.money)
+                    if (price > GameManager.Shop.money)
                     {
                         entry.label.color = ProjectUtility.ColorAlpha(Color.red, 0.5f);
                         entry.quantityLabel.color = ProjectUtility.ColorAlpha(Color.red, 0.5f);
