@@ -938,9 +938,9 @@ public class GameUI : MonoBehaviour
 
             // TRIGGER OBJECTIVE: ---------------------------------
             List<GUIButtonConstructor> objectiveSlots = new List<GUIButtonConstructor>();
-            foreach (var vitem in GameManager.Game.objectives)
+            foreach (var pair in GameManager.Game.objectives)
             {
-                var objective = (Objective)vitem.Value;
+                var objective = (Objective)pair.Value;
                 objectiveSlots.Add(new GUIButtonConstructor(Translator.Translate(objective.id), () =>
                     objective.Start(true), ProjectUtility.ToIcon(objective.id), false));
             }
