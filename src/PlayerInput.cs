@@ -18,9 +18,7 @@ public class PlayerInput : IPlayerInput
     {
         get
         {
-            float baseValue = baseOrbitSpeedController;
-            float value = baseValue * 2 * modifier;
-            return value;
+            return baseOrbitSpeedController * 2 * modifier;
         }
     }
 
@@ -31,9 +29,7 @@ public class PlayerInput : IPlayerInput
     {
         get
         {
-            float baseValue = baseOrbitSpeedMouse;
-            float value = baseValue * 2 * modifier;
-            return value;
+            return baseOrbitSpeedMouse * 2 * modifier;
         }
     }
 
