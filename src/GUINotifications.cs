@@ -14,7 +14,7 @@ public class GUINotifications : MonoBehaviour
 
     public float displayTime = 5f;
 
-    GUINotification n;
+    GUINotification card;
 
     // Create queue
     class Notification
@@ -173,17 +173,17 @@ public class GUINotifications : MonoBehaviour
     // Card Control
     IEnumerator NotificationHandler(string headerText, string labelText, float displayTime, UnityAction audioAction=null)
     {
-        if (n == null)
+        if (card == null)
         {
-            n = Instantiate(prefab, transform, false);
+            card = Instantiate(prefab, transform, false);
         }
-        n.header.text = headerText;
-        n.label.text = labelText;
+        card.header.text = headerText;
+        card.label.text = labelText;
 
-        n.anim.SetBool("Show", true);
+        card.anim.SetBool("Show", true);
         audioAction?.Invoke();
         yield return new WaitForSecondsRealtime(displayTime);
-        n.anim.SetBool("Show", false);
+        card.anim.SetBool("Show", false);
     }
     IEnumerator PlayNotifications()
     {
@@ -195,7 +195,7 @@ public class GUINotifications : MonoBehaviour
             current = null;
         }
     }
-    System.Func<bool> NotificationIsDonePlaying => () => n.isDonePlaying;
+    System.Func<bool> NotificationIsDonePlaying => () => card.isDonePlaying;
 
     // Util
     public bool IsNotificationTypeInQueue(string type)
