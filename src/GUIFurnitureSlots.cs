@@ -372,20 +372,20 @@ public class GUIFurnitureSlots : MonoBehaviour
             // If pinned and empty, grab the pinned item from the inventory at that quality and add it
             if (display.items[_selected] == null)
             {
-                Item itemID = display.pinned[_selected];
+                Item pinnedItem = display.pinned[_selected];
 
-                if (itemID != null && GameManager.Shop.inventory.ContainsKey(itemID.id))
+                if (pinnedItem != null && GameManager.Shop.inventory.ContainsKey(pinnedItem.id))
                 {
-                    if (GameManager.Shop.inventory[itemID.id].FirstOrDefault(item => item.quality == itemID.quality) != null)
+                    if (GameManager.Shop.inventory[pinnedItem.id].FirstOrDefault(item => item.quality == pinnedItem.quality) != null)
                     {
-                        AddItem(GameManager.Shop.inventory[itemID.id].First(item => item.quality == itemID.quality));
+                        AddItem(GameManager.Shop.inventory[pinnedItem.id].First(item => item.quality == pinnedItem.quality));
                     }
-                    else if (GameManager.Shop.inventory[itemID.id].FirstOrDefault() != null)
+                    else if (GameManager.Shop.inventory[pinnedItem.id].FirstOrDefault() != null)
                     {
-                        AddItem(GameManager.Shop.inventory[itemID.id].First(item => item.quality == GameManager.Shop.inventory[itemID.id].Max(q => q.quality)));
+                        AddItem(GameManager.Shop.inventory[pinnedItem.id].First(item => item.quality == GameManager.Shop.inventory[pinnedItem.id].Max(q => q.quality)));
                     }
 
-                    furnitureGUI.inventoryGUI.UpdateItem(itemID.id, false);
+                    furnitureGUI.inventoryGUI.UpdateItem(pinnedItem.id, false);
                 }
             }
         }
