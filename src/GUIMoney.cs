@@ -76,8 +76,7 @@ public class GUIMoney : MonoBehaviour
             safeToAddNew = false;
 
             for (int i = 0; i < transactions.Count; i++) {
-                int n = i;
-                lastTransaction = StartCoroutine(ShiftTransaction(n, n * shiftDelay));
+                lastTransaction = StartCoroutine(ShiftTransaction(i, i * shiftDelay));
             }
 
             // We should only wait for the transaction we want to be the source of truth. Defaulting to the last transaction for now

@@ -48,8 +48,7 @@ public class GUIObjective : MonoBehaviour
     public void TaskComplete()
     {
         if (tasks.All(task => {
-            var isdone = true;
-            return task.animator.GetBool(task.doneID) == isdone;
+            return task.animator.GetBool(task.doneID);
         }))
         {
             Completed();
