@@ -335,7 +335,7 @@ public class GUIFurnitureInventory : MonoBehaviour
     private IEnumerator ScrollRoutine()
     {
         float   select  = _items.Values.Where(i => i.gameObject.activeSelf).ToList().IndexOf(_items[_selectedItem]) / _gridLayout.constraintCount;
-        float   max     = Mathf.Max(1f, Mathf.Ceil((float)_items.Values.Count / (float)_gridLayout.constraintCount) - 1);
+        float   max     = Mathf.Max(1f, Mathf.Ceil((float)_items.Values.Count / _gridLayout.constraintCount) - 1);
         float   pos     = 1 - (select / max);
 
         float T = 0;

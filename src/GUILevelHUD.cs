@@ -69,7 +69,7 @@ public class GUILevelHUD : MonoBehaviour
 
             //Display level number
 
-            int xpLerp = Mathf.FloorToInt(Mathf.Lerp((float)from, (float)to, lerpCurve.Evaluate(timeElasped)));
+            int xpLerp = Mathf.FloorToInt(Mathf.Lerp(from, to, lerpCurve.Evaluate(timeElasped)));
             string level = (Level(xpLerp, tiers) + 1).ToString();
             label.text = labelPrefix + level;
 
@@ -80,7 +80,7 @@ public class GUILevelHUD : MonoBehaviour
         // Final fill amount
         progressActual.fillAmount = toLevel >= tiers.Length - 1 ? 1 : t % 1;
         progressLerp.fillAmount = toLevel >= tiers.Length - 1 ? 1 : t % 1;
-        label.text = labelPrefix + Mathf.FloorToInt(Mathf.Lerp((float)fromlevel, (float)toLevel, lerpCurve.Evaluate(timeElasped)) + 1).ToString();
+        label.text = labelPrefix + Mathf.FloorToInt(Mathf.Lerp(fromlevel, toLevel, lerpCurve.Evaluate(timeElasped)) + 1).ToString();
 
         routine = null;
     }

@@ -107,7 +107,7 @@ public class GUIStock : MonoBehaviour
 			if(storage == null) { Debug.LogError("This should never be null, report to Morgan ASAP"); continue; }
 			if(inventoryLeftover >= storage.furniture.capacity) { storage.ShowBoxes(1); inventoryLeftover -= storage.furniture.capacity; } // 100% full
 			else if(inventoryLeftover <= 0) { storage.ShowBoxes(0); } // 0% occupied, even if weird numbers get fed
-			else { storage.ShowBoxes(((float)inventoryLeftover / (float)storage.furniture.capacity)); inventoryLeftover = 0; } // partially full and still leftover items
+			else { storage.ShowBoxes(((float)inventoryLeftover / storage.furniture.capacity)); inventoryLeftover = 0; } // partially full and still leftover items
 		}
 	}
 
