@@ -74,15 +74,15 @@ public class GUIFurnitureInventory : MonoBehaviour
                 }
             }
 
-            if (App.Input.Interact_Down())                           _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, show: true)
+            if (App.Input.Interact_Down())                           _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, pressed: true)
                                                                                           .HoldProgress(true, _selectedItem == string.Empty);
-            if (App.Input.Interact_Up())                            _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, show: false);
+            if (App.Input.Interact_Up())                            _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, pressed: false);
             if(App.Input.LSButton_Down())
             {
-                if (_selectedItem != string.Empty) _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, show: true);
+                if (_selectedItem != string.Empty) _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, pressed: true);
                 _items[string.Empty].HoldProgress(true, true);
             }
-            if (App.Input.LSButton_Up() && _selectedItem != string.Empty)                _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, show: false);
+            if (App.Input.LSButton_Up() && _selectedItem != string.Empty)                _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, pressed: false);
 
             // Item's quality
             if (App.Input.RightStick().Right.WasPressed)

@@ -177,9 +177,9 @@ public class GUIFurnitureItem : MonoBehaviour
 		return this;
 	}
 
-	public GUIFurnitureItem Prompt (PromptButton button, bool show = false)
+	public GUIFurnitureItem Prompt (PromptButton button, bool pressed = false)
 	{
-		_prompt.color = button == PromptButton.None ? Color.clear : show ? Color.white : new Color(0.7f, 0.7f, 0.7f);
+		_prompt.color = button == PromptButton.None ? Color.clear : pressed ? Color.white : new Color(0.7f, 0.7f, 0.7f);
 		_anim.SetLayerWeight (_animPinPromptLayer, button == PromptButton.R3 ? 1f : 0f);
 		switch (InputManager.ActiveDevice.DeviceStyle)
 		{
