@@ -74,15 +74,15 @@ public class GUIFurnitureInventory : MonoBehaviour
                 }
             }
 
-            if (App.Input.Interact_Down())                           _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, show: true)
+            if (App.Input.Interact_Down())                           _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, pressed: true)
                                                                                           .HoldProgress(true, _selectedItem == string.Empty);
-            if (App.Input.Interact_Up())                            _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, show: false);
+            if (App.Input.Interact_Up())                            _items[_selectedItem].Prompt(GUIFurnitureItem.PromptButton.Interact, pressed: false);
             if(App.Input.LSButton_Down())
             {
-                if (_selectedItem != string.Empty) _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, show: true);
+                if (_selectedItem != string.Empty) _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, pressed: true);
                 _items[string.Empty].HoldProgress(true, true);
             }
-            if (App.Input.LSButton_Up() && _selectedItem != string.Empty)                _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, show: false);
+            if (App.Input.LSButton_Up() && _selectedItem != string.Empty)                _items[string.Empty].Prompt(GUIFurnitureItem.PromptButton.L3, pressed: false);
 
             // Item's quality
             if (App.Input.RightStick().Right.WasPressed)
@@ -335,7 +335,7 @@ public class GUIFurnitureInventory : MonoBehaviour
     private IEnumerator ScrollRoutine()
     {
         float   select  = _items.Values.Where(i => i.gameObject.activeSelf).ToList().IndexOf(_items[_selectedItem]) / _gridLayout.constraintCount;
-        float   max     = Mathf.Max(1f, Mathf.Ceil((float)_items.Values.Count / (float)_gridLayout.constraintCount) - 1);
+        float   max     = Mathf.Max(1f, Mathf.Ceil((float)_items.Values.Count / _gridLayout.constraintCount) - 1);
         float   pos     = 1 - (select / max);
 
         float T = 0;
