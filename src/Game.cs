@@ -444,7 +444,7 @@ public class Game
 
     public static Shopkeeper.Season SeasonFromDay(int day)
     {
-        return (Shopkeeper.Season)Mathf.FloorToInt((day / DAYSPERSEASON) % 4);
+        return (Shopkeeper.Season)((day / DAYSPERSEASON) % 4);
     }
 
     //start SkipTutorial
